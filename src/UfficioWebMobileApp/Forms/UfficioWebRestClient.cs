@@ -1,6 +1,5 @@
 using Evbetra.UfficioWeb.MobileApp.Forms;
 using Evbetra.UfficioWeb.MobileApp.Forms.Helpers;
-using Evbetra.UfficioWeb.MobileApp.Forms.Models;
 using Evbetra.UfficioWeb.MobileApp.Forms.Services;
 using Newtonsoft.Json;
 using Serilog;

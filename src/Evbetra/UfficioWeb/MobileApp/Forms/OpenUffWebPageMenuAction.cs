@@ -44,7 +44,7 @@ namespace Evbetra.UfficioWeb.MobileApp.Forms
                 await Browser.OpenAsync(url, new BrowserLaunchOptions
                 {
                     LaunchMode = BrowserLaunchMode.SystemPreferred,
-                    PreferredToolbarColor = Xamarin.Essentials.ColorConverters.FromHex("#0288D1"),
+                    PreferredToolbarColor = global::Xamarin.Essentials.ColorConverters.FromHex("#0288D1"),
                     PreferredControlColor = Color.White
                 });
 

@@ -13,7 +13,6 @@ using Serilog;
 using UfficioWebMobileApp.ClientServerShared;
 using UfficioWebMobileApp.Forms;
 using Evbetra.UfficioWeb.MobileApp.Forms.Dto;
-using Evbetra.UfficioWeb.MobileApp.Forms.ViewModels;
 using Evbetra.UfficioWeb.MobileApp.Forms.Helpers;
 using Evbetra.UfficioWeb.MobileApp.Forms.Resources;
 using static Evbetra.UfficioWeb.MobileApp.Forms.Helpers.UrlHelpers;
@@ -93,7 +92,7 @@ namespace Evbetra.UfficioWeb.MobileApp.Forms
         {
             string json = string.Empty;
 
-            if (Xamarin.Essentials.Connectivity.NetworkAccess != Xamarin.Essentials.NetworkAccess.Internet)
+            if (global::Xamarin.Essentials.Connectivity.NetworkAccess != global::Xamarin.Essentials.NetworkAccess.Internet)
                 json = Barrel.Current.Get<string>(url);
 
             if (!forceRefresh && Barrel.Current.IsExpired(url) == false)

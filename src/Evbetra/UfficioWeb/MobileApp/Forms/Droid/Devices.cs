@@ -1,6 +1,5 @@
 using Android.Content;
 using Evbetra.UfficioWeb.MobileApp.Forms.Droid.Enums;
-using Evbetra.UfficioWeb.MobileApp.Forms.Droid.UseCases;
 
 namespace Evbetra.UfficioWeb.MobileApp.Forms.Droid
 {

@@ -4,7 +4,6 @@ using Evbetra.UfficioWeb.MobileApp.Forms.Helpers;
 using Evbetra.UfficioWeb.MobileApp.Forms.MvvmFramework;
 using Serilog;
 using UfficioWebMobileApp.Forms;
-using UfficioWebMobileApp.Forms.Utility;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

@@ -5,11 +5,9 @@ using System.Linq;
 using System.Threading.Tasks;
 using System.Windows.Input;
 using Xamarin.Forms;
-using UfficioWebMobileApp.ClientServerShared.Dto;
 using UfficioWebMobileApp.ClientServerShared;
 using System.Xml.Serialization;
 using Matcha.BackgroundService;
-using Evbetra.UfficioWeb.MobileApp.Forms.Interface;
 using Evbetra.UfficioWeb.MobileApp.Forms.MvvmFramework;
 using Evbetra.UfficioWeb.MobileApp.Forms.Services;
 using Evbetra.UfficioWeb.MobileApp.Forms.Model;
@@ -139,14 +137,14 @@ namespace Evbetra.UfficioWeb.MobileApp.Forms.Pages
                     }
                     else if (selectedPresCau.IsLeaveOfAsenceTypeManagedByCompany)
                     {
-                        await Xamarin.Forms.Application.Current.MainPage.DisplayAlert("Attenzione",
+                        await global::Xamarin.Forms.Application.Current.MainPage.DisplayAlert("Attenzione",
                             "Questa Richiesta prevede una Pratica di congedo di tipo " + this.selectedPresCau.LeaveOfAbsenceTypeDescription
                             + " che dev'essere inserito dall'ufficio del personale", "OK");
                     }
                     else
                     {
                         // Avvisa che dovrà inserire la pratica dopo aver finito
-                        await Xamarin.Forms.Application.Current.MainPage.DisplayAlert("Attenzione",
+                        await global::Xamarin.Forms.Application.Current.MainPage.DisplayAlert("Attenzione",
                             "Questa Richiesta prevede una Pratica di congedo di tipo " + this.selectedPresCau.LeaveOfAbsenceTypeDescription,
                             "Inserisci Pratica");
 
@@ -179,7 +177,7 @@ namespace Evbetra.UfficioWeb.MobileApp.Forms.Pages
 
                     if (selectedPresCau.IsLeaveOfAsenceTypeManagedByCompany)
                     {
-                        await Xamarin.Forms.Application.Current.MainPage.DisplayAlert("Attenzione",
+                        await global::Xamarin.Forms.Application.Current.MainPage.DisplayAlert("Attenzione",
                             "Questa Richiesta prevede una Pratica di congedo di tipo " + this.selectedPresCau.LeaveOfAbsenceTypeDescription
                             + " che dev'essere inserito dall'ufficio del personale", "OK");
 
@@ -190,7 +188,7 @@ namespace Evbetra.UfficioWeb.MobileApp.Forms.Pages
                     else
                     {
                         // Avvisa che dovrà inserire la pratica dopo aver finito
-                        bool confirmCreateNow = await Xamarin.Forms.Application.Current.MainPage.DisplayAlert("Richiesta inserita correttamente",
+                        bool confirmCreateNow = await global::Xamarin.Forms.Application.Current.MainPage.DisplayAlert("Richiesta inserita correttamente",
                             "Questa Richiesta prevede una Pratica di congedo di tipo " + this.selectedPresCau.LeaveOfAbsenceTypeDescription,
                             "Inserisci Pratica", "Non ora");
 
@@ -410,7 +408,7 @@ namespace Evbetra.UfficioWeb.MobileApp.Forms.Pages
                 {
                     // Only the multi-day full period shows the end date. Every other type
                     // collapses the range to the start date.
-                    if(SelectedTipoPeriodo.Id == TipoPeriodoModel.MultiplaInteraGiornata.Id)
+                    if(SelectedTipoPeriodo.Id == TipoPeriodoModel.PiuGiornate.Id)
                     {
                         DtToIsVisible = true;
                     }
@@ -421,7 +419,7 @@ namespace Evbetra.UfficioWeb.MobileApp.Forms.Pages
                     }
                     // Only the hours period shows the times. Every other type zeroes both times,
                     // so they are not carried over into the request.
-                    if(SelectedTipoPeriodo.Id == TipoPeriodoModel.Ore.Id)
+                    if(SelectedTipoPeriodo.Id == TipoPeriodoModel.AlcuneOre.Id)
                     {
                         TimeIsVisible = true;
                     }

@@ -7,7 +7,6 @@ using Evbetra.UfficioWeb.MobileApp.Forms.Pages;
 using System.Threading.Tasks;
 using UfficioWebMobileApp.Forms;
 using Evbetra.UfficioWeb.MobileApp.Forms.Services;
-using Evbetra.UfficioWeb.MobileApp.Forms.MvvmFramework.Pages;
 using Evbetra.UfficioWeb.MobileApp.Forms.Resources;
 using Xamarin.Essentials;
 using Evbetra.UfficioWeb.MobileApp.Forms.MvvmFramework;
@@ -401,7 +400,7 @@ namespace Evbetra.UfficioWeb.MobileApp.Forms.Pages
                     var _ResetPsw = await DisplayAlert("Password scaduta", "Vuoi aggiornare ora la password?", "No", "Si");
                     if (_ResetPsw)
                     {
-                        _sessionService.ClearUserInfoAndCastRetDifAndNotifyUserInfoDeleted();
+                        _sessionService.ClearUserInfoAndCastRetDifAndNotifyUserInfoDeleted(null);
                     }
                     else
                     {

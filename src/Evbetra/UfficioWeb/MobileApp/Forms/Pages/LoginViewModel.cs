@@ -1,5 +1,4 @@
 using Evbetra.UfficioWeb.MobileApp.Forms.MvvmFramework;
-using Evbetra.UfficioWeb.MobileApp.Forms.Pages.Home;
 using Evbetra.UfficioWeb.MobileApp.Forms.Pages.Login;
 using Evbetra.UfficioWeb.MobileApp.Forms.Services;
 using Microsoft.Extensions.Logging;

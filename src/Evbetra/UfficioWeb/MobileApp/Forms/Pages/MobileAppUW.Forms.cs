@@ -144,7 +144,7 @@ namespace Evbetra.UfficioWeb.MobileApp.Forms.Pages
             base.OnDisappearing();
         }
 
-        async void LogList_ItemTapped(System.Object sender, Xamarin.Forms.ItemTappedEventArgs e)
+        async void LogList_ItemTapped(System.Object sender, global::Xamarin.Forms.ItemTappedEventArgs e)
         {
             // The file content is loaded before the page is pushed, so the page never shows up
             // empty; LoadFile also records the path that the send button later uploads.

@@ -13,7 +13,6 @@ using System.Linq;
 using System.Threading.Tasks;
 using UfficioWebMobile.Shared;
 using UfficioWebMobileApp.Forms;
-using UfficioWebMobileApp.Forms.Services;
 using Xamarin.Forms;
 
 namespace Evbetra.UfficioWeb.MobileApp.Forms.Pages

@@ -2,8 +2,8 @@ namespace Evbetra.UfficioWeb.MobileApp.Forms.Pages
 {
     using Helpers;
     using MvvmFramework;
-    using Xamarin.Forms;
-    using Xamarin.Forms.Xaml;
+    using global::Xamarin.Forms;
+    using global::Xamarin.Forms.Xaml;
 
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class StrPage : BaseView

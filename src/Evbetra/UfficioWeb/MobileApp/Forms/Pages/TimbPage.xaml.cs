@@ -133,15 +133,15 @@ namespace Evbetra.UfficioWeb.MobileApp.Forms.Pages
 
         private async Task CheckCameraPermission()
         {
-            var status = await Xamarin.Essentials.Permissions.CheckStatusAsync<Xamarin.Essentials.Permissions.Camera>();
+            var status = await global::Xamarin.Essentials.Permissions.CheckStatusAsync<global::Xamarin.Essentials.Permissions.Camera>();
             if (status != PermissionStatus.Granted)
             {
-                await Xamarin.Essentials.Permissions.RequestAsync<Xamarin.Essentials.Permissions.Camera>();
+                await global::Xamarin.Essentials.Permissions.RequestAsync<global::Xamarin.Essentials.Permissions.Camera>();
             }
-            status = await Xamarin.Essentials.Permissions.CheckStatusAsync<Xamarin.Essentials.Permissions.Flashlight>();
+            status = await global::Xamarin.Essentials.Permissions.CheckStatusAsync<global::Xamarin.Essentials.Permissions.Flashlight>();
             if (status != PermissionStatus.Granted)
             {
-                await Xamarin.Essentials.Permissions.RequestAsync<Xamarin.Essentials.Permissions.Flashlight>();
+                await global::Xamarin.Essentials.Permissions.RequestAsync<global::Xamarin.Essentials.Permissions.Flashlight>();
             }
         }
 
@@ -185,7 +185,7 @@ namespace Evbetra.UfficioWeb.MobileApp.Forms.Pages
 
                 NoteTxt.Text = "";
 
-                Xamarin.Essentials.Vibration.Vibrate();
+                global::Xamarin.Essentials.Vibration.Vibrate();
 
                 // The list and the causes are reloaded only after a successful send;
                 // BindTermPrescau then resets the picker to "Nessuna".

@@ -111,7 +111,7 @@ namespace Evbetra.UfficioWeb.MobileApp.Forms.Services
             var filenameurl = System.Web.HttpUtility.UrlEncode(fileName);
             var deviceidurl = System.Web.HttpUtility.UrlEncode(deviceid);
 
-            var address = $@"https://mobile-logs.example/api/MobileAppLogs?tenant={hosturl}&device={deviceidurl}&name={filenameurl}";
+            var address = $@"{Preferences.Get("LogUploadUrl", "https://mobile-logs.example")}/api/MobileAppLogs?tenant={hosturl}&device={deviceidurl}&name={filenameurl}";
 
             HttpRequestMessage httpRequestMessage = new HttpRequestMessage(HttpMethod.Post, address);
             httpRequestMessage.Headers.Add("x-functions-key", azfunccode);

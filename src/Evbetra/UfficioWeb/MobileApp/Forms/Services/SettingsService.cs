@@ -13,7 +13,7 @@ namespace Evbetra.UfficioWeb.MobileApp.Forms.Services
 
         public bool IsWebApiUrlInitialized()
         {
-            return Xamarin.Essentials.Preferences.Get(SETTINGS_KEY_WEB_API_URL, null) != null;
+            return global::Xamarin.Essentials.Preferences.Get(SETTINGS_KEY_WEB_API_URL, null) != null;
         }
 
         /// <summary>
@@ -23,7 +23,7 @@ namespace Evbetra.UfficioWeb.MobileApp.Forms.Services
         public string? GetWebApiUrl()
         {
             if (this._webApiUrlCache == null)
-                this._webApiUrlCache = Xamarin.Essentials.Preferences.Get(SETTINGS_KEY_WEB_API_URL, null);
+                this._webApiUrlCache = global::Xamarin.Essentials.Preferences.Get(SETTINGS_KEY_WEB_API_URL, null);
 
             return this._webApiUrlCache;
         }
@@ -33,7 +33,7 @@ namespace Evbetra.UfficioWeb.MobileApp.Forms.Services
             // Clears the cache before writing, so the next GetWebApiUrl reads the new address back
             // from preferences.
             this._webApiUrlCache = null;
-            Xamarin.Essentials.Preferences.Set(SETTINGS_KEY_WEB_API_URL, url);
+            global::Xamarin.Essentials.Preferences.Set(SETTINGS_KEY_WEB_API_URL, url);
         }
 
         //Ottenimento dell'Id del device
@@ -47,7 +47,7 @@ namespace Evbetra.UfficioWeb.MobileApp.Forms.Services
         private static string InternalGetDeviceId()
         {
 
-            var deviceId = Xamarin.Essentials.Preferences.Get(SETTINGS_KEY_DEVICE_ID, "");
+            var deviceId = global::Xamarin.Essentials.Preferences.Get(SETTINGS_KEY_DEVICE_ID, "");
 
             // An empty or whitespace value counts as missing, so a new identifier is generated.
             if (!string.IsNullOrWhiteSpace(deviceId))
@@ -59,7 +59,7 @@ namespace Evbetra.UfficioWeb.MobileApp.Forms.Services
                 // The new identifier is stored at once, so the same device keeps it across
                 // restarts.
                 deviceId = System.Guid.NewGuid().ToString();
-                Xamarin.Essentials.Preferences.Set(SETTINGS_KEY_DEVICE_ID, deviceId);
+                global::Xamarin.Essentials.Preferences.Set(SETTINGS_KEY_DEVICE_ID, deviceId);
                 return deviceId;
             }
         }

@@ -1,5 +1,4 @@
 using Evbetra.UfficioWeb.MobileApp.Forms.Dto;
-using Evbetra.UfficioWeb.MobileApp.Forms.Models;
 using LiteDB;
 using Serilog;
 using UfficioWebMobileApp.ClientServerShared;

@@ -1,4 +1,3 @@
-using Evbetra.UfficioWeb.MobileApp.Forms.Models;
 using LiteDB;
 using Microsoft.Extensions.Logging;
 using UfficioWebMobileApp.ClientServerShared;

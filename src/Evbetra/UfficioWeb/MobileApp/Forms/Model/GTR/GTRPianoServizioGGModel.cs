@@ -16,7 +16,7 @@ namespace Evbetra.UfficioWeb.MobileApp.Forms.Model.GTR
         /// eOrario and uOrario are minutes after the start of ggData. For 510 and 1020, Start is
         /// 8:30, End is 17:00, and " 8:30-17:00" is appended to the long-date text.
         /// </summary>
-        public GTRPianoServizioGGModel(Guid idPianoServizioGG, DateTime ggData, short eOrario, short uOrario, string pianoDescriz, string servizioDescriz, string servizioCodice, byte servizioFlagNoLav, string postDescriz, string note, string luogoLavDenominazione)
+        public GTRPianoServizioGGModel(long idPianoServizioGG, DateTime ggData, short eOrario, short uOrario, string pianoDescriz, string servizioDescriz, string servizioCodice, byte servizioFlagNoLav, string postDescriz, string note, string luogoLavDenominazione)
         {
             GGDataDescription = ggData.ToString("D");
             // A no-work service spans the whole day, ending one tick before the next day begins,
@@ -57,7 +57,7 @@ namespace Evbetra.UfficioWeb.MobileApp.Forms.Model.GTR
             IsNavigationItem = isNavigationItem;
         }
 
-        public Guid IDPianoServizioGG { get; set; }
+        public long IDPianoServizioGG { get; set; }
         public string GGDataDescription { get; set; }
         public DateTime Start { get; set; }
         public DateTime End { get; set; }

@@ -6,7 +6,6 @@ using Xamarin.Forms.Xaml;
 
 using Evbetra.UfficioWeb.MobileApp.Forms.Resources;
 using Evbetra.UfficioWeb.MobileApp.Forms.Services;
-using Evbetra.UfficioWeb.MobileApp.Forms.Model.PrestIntervento;
 using Evbetra.UfficioWeb.MobileApp.Forms.Helpers;
 using Evbetra.UfficioWeb.MobileApp.Forms.Model.Act;
 

@@ -1,5 +1,4 @@
 using Evbetra.UfficioWeb.MobileApp.Forms.Pages.Controls;
-using Evbetra.UfficioWeb.MobileApp.Forms.ViewModels;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

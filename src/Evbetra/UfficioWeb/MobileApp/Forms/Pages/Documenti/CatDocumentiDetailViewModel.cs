@@ -5,7 +5,6 @@ using System.Linq;
 using Xamarin.Forms;
 using Evbetra.UfficioWeb.MobileApp.Forms.MvvmFramework;
 using Xamarin.Forms.Xaml;
-using Evbetra.UfficioWeb.MobileApp.Forms.Managers.Noitifications;
 using Evbetra.UfficioWeb.MobileApp.Forms.Resources;
 
 namespace Evbetra.UfficioWeb.MobileApp.Forms.Pages.Documenti

@@ -62,7 +62,7 @@ namespace Evbetra.UfficioWeb.MobileApp.Forms.Pages.GTR
                 foreach (var item in list)
                 {
                     GTRPianoServizioGGList.Add(new GTRPianoServizioGGModel(
-                        (int)item.IDPianoServizioGG,
+                        item.IDPianoServizioGG,
                          item.GGData,
                          item.EOrario,
                          item.UOrario,

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.ObjectModel;
 using Evbetra.UfficioWeb.MobileApp.Forms.MvvmFramework;
-using Evbetra.UfficioWeb.MobileApp.Forms.Pages.Representative;
 using Evbetra.UfficioWeb.MobileApp.Forms.Model;
 using Xamarin.Forms;
 using Serilog;

@@ -7,7 +7,6 @@ using Evbetra.UfficioWeb.MobileApp.Forms.Dto;
 using Evbetra.UfficioWeb.MobileApp.Forms.Services;
 using Evbetra.UfficioWeb.MobileApp.Forms.Helpers;
 using Evbetra.UfficioWeb.MobileApp.Forms.Model;
-using Evbetra.UfficioWeb.MobileApp.Forms.Helpers.Common;
 using Xamarin.Forms;
 
 namespace Evbetra.UfficioWeb.MobileApp.Forms.Pages.LeaveOfAbsence

@@ -35,13 +35,13 @@ namespace Evbetra.UfficioWeb.MobileApp.Forms.Pages.Login
           
         }      
 
-        void LostCredentialsWebView_Navigating(object sender, Xamarin.Forms.WebNavigatingEventArgs e)
+        void LostCredentialsWebView_Navigating(object sender, global::Xamarin.Forms.WebNavigatingEventArgs e)
         {
             LostCredentialsIndicator.IsVisible = true;
             LostCredentialsIndicator.IsRunning = true;
         }
 
-        void LostCredentialsWebView_Navigated(object sender, Xamarin.Forms.WebNavigatedEventArgs e)
+        void LostCredentialsWebView_Navigated(object sender, global::Xamarin.Forms.WebNavigatedEventArgs e)
         {
             LostCredentialsIndicator.IsVisible = false;
             LostCredentialsIndicator.IsRunning = false;

@@ -33,7 +33,7 @@ namespace Evbetra.UfficioWeb.MobileApp.Forms.Pages.Login
         /// Fires for every navigation inside the web view, including links and form posts, so the
         /// spinner returns on each page change.
         /// </summary>
-        void RegisterWebView_Navigating(object sender, Xamarin.Forms.WebNavigatingEventArgs e)
+        void RegisterWebView_Navigating(object sender, global::Xamarin.Forms.WebNavigatingEventArgs e)
         {
             RegisterIndicator.IsVisible = true;
             RegisterIndicator.IsRunning = true;
@@ -43,7 +43,7 @@ namespace Evbetra.UfficioWeb.MobileApp.Forms.Pages.Login
         /// Navigated also fires when a load fails or times out, so the spinner does not stay on
         /// after an error.
         /// </summary>
-        void RegisterWebView_Navigated(object sender, Xamarin.Forms.WebNavigatedEventArgs e)
+        void RegisterWebView_Navigated(object sender, global::Xamarin.Forms.WebNavigatedEventArgs e)
         {
             RegisterIndicator.IsVisible = false;
             RegisterIndicator.IsRunning = false;

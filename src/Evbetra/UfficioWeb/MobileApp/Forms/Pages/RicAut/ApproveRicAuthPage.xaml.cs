@@ -1,5 +1,4 @@
 using System;
-using Evbetra.UfficioWeb.MobileApp.Forms.Models;
 using Evbetra.UfficioWeb.MobileApp.Forms.Services;
 using Xamarin.Forms;
 using UfficioWebMobileApp.Forms;

@@ -3,7 +3,6 @@ using System;
 using System.Net.Cache;
 using System.Threading.Tasks;
 using Evbetra.UfficioWeb.MobileApp.Forms.Helpers;
-using Evbetra.UfficioWeb.MobileApp.Forms.Models;
 using Evbetra.UfficioWeb.MobileApp.Forms.Services;
 using Xamarin.CommunityToolkit.Extensions;
 using Xamarin.Forms;

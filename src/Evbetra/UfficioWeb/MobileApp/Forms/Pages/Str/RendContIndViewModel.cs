@@ -3,11 +3,11 @@ namespace Evbetra.UfficioWeb.MobileApp.Forms.Pages.Str
     using System;
     using System.Linq;
     using System.Collections.ObjectModel;
-    using Xamarin.Forms;
+    using global::Xamarin.Forms;
     using Serilog;
     using UfficioWebMobileApp;
     using UfficioWebMobileApp.ClientServerShared;
-    using Xamarin.CommunityToolkit.Extensions;
+    using global::Xamarin.CommunityToolkit.Extensions;
     using MvvmFramework;
     using Services;
     using Helpers;

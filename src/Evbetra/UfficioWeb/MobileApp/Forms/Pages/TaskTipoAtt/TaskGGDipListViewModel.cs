@@ -7,7 +7,6 @@ using Xamarin.Forms;
 using Xamarin.Essentials;
 using Evbetra.UfficioWeb.MobileApp.Forms.MvvmFramework;
 using Evbetra.UfficioWeb.MobileApp.Forms.Services;
-using Evbetra.UfficioWeb.MobileApp.Forms.Services.Logger;
 using Evbetra.UfficioWeb.MobileApp.Forms.Model;
 using Evbetra.UfficioWeb.MobileApp.Forms.Model.TaskTipoAtt;
 using Evbetra.UfficioWeb.MobileApp.Forms.Helpers;

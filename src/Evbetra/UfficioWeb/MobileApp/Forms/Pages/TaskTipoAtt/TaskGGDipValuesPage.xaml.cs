@@ -1,5 +1,4 @@
 using Evbetra.UfficioWeb.MobileApp.Forms.Model.TaskTipoAtt;
-using Evbetra.UfficioWeb.MobileApp.Forms.ViewModels;
 using Xamarin.CommunityToolkit.Extensions;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

@@ -210,7 +210,7 @@ namespace Evbetra.UfficioWeb.MobileApp.Forms.Pages.Timb
             }
         });
 
-        private Timer ClockTimer { get; set; }
+        private System.Timers.Timer ClockTimer { get; set; }
 
         /// <summary>
         /// Any earlier timer is stopped first so two timers never advance the same clock.

@@ -1,0 +1,8 @@
+namespace Evbetra.UfficioWeb.MobileApp.Forms.Droid.Enums
+{
+    public enum DeviceFormType
+    {
+        Phone,
+        Tablet
+    }
+}

@@ -1,0 +1,12 @@
+namespace MaterialIcons
+{
+    /// <summary>
+    /// Icon glyphs of the Material Icons font, read like Glyphicons.FontGlyphicons. The tree names
+    /// only MIglass (the NFC clock-in button) and gives it no value, so it holds the code point of
+    /// that font's "nfc" icon.
+    /// </summary>
+    public class MaterialIcons
+    {
+        public static string MIglass = "\ue1bb";
+    }
+}
