@@ -27,6 +27,8 @@ public abstract class AppTest : IAsyncLifetime
         Portal = await PortalHost.StartAsync();
         if (Directory.Exists(DataFolder))
             Directory.Delete(DataFolder, true);
+        // The phone uploads its logs to this portal.
+        Environment.SetEnvironmentVariable("PHONE_LOG_UPLOAD_URL", Portal.Url);
         Phone = new Stubs.Phone.Phone(DataFolder);
         Screen = Phone.Start();
     }
@@ -42,9 +44,9 @@ public abstract class AppTest : IAsyncLifetime
     /// <summary>The number the phone gives the first element whose line holds text.</summary>
     protected int N(string text)
     {
-        var line = Phone.Render().Split('\n').FirstOrDefault(l => l.StartsWith("[") && l.Contains(text))
+        var line = Phone.Render().Split('\n').FirstOrDefault(l => l.TrimStart().StartsWith("[") && l.Contains(text))
             ?? throw new Xunit.Sdk.XunitException("no element \"" + text + "\" on\n" + Phone.Render());
-        return int.Parse(Regex.Match(line, @"^\[(\d+)\]").Groups[1].Value);
+        return int.Parse(Regex.Match(line, @"^\s*\[(\d+)\]").Groups[1].Value);
     }
 
     protected string Tap(string text) => Do("tap " + N(text));

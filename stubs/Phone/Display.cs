@@ -24,6 +24,9 @@ namespace Stubs.Phone
 
         public IReadOnlyList<Target> Targets => targets;
 
+        // Pulls down the first list drawn that refreshes on a pull; null when there is none.
+        public Action Pull { get; private set; }
+
         // The pages a user sees, from the root: containers first, the page on top last.
         public static List<Page> Shown(Page root)
         {
@@ -49,6 +52,7 @@ namespace Stubs.Phone
         {
             targets.Clear();
             text.Clear();
+            Pull = null;
             var flyout = root as FlyoutPage;
             var chain = flyout != null && flyout.IsPresented ? Shown(flyout.Flyout) : Shown(root).Where(p => p != flyout?.Flyout).ToList();
             var top = chain.Last();
@@ -108,7 +112,7 @@ namespace Stubs.Phone
                     Numbered(depth, "editor " + Quote(editor.Text) + Hint(editor.Placeholder) + disabled, target);
                     return;
                 case SearchBar search:
-                    target.Type = value => { search.Text = value; search.OnSearchButtonPressed(); };
+                    target.Type = value => { search.SetValueFromRenderer(VisualElement.IsFocusedPropertyKey, true); search.Text = value; search.OnSearchButtonPressed(); };
                     Numbered(depth, "search " + Quote(search.Text) + Hint(search.Placeholder), target);
                     return;
                 case Button button:
@@ -150,6 +154,8 @@ namespace Stubs.Phone
                     return;
                 case WebView web:
                     Numbered(depth, "web " + (web.Source is UrlWebViewSource url ? url.Url : web.Source is HtmlWebViewSource html ? "html: " + html.Html : ""), target);
+                    foreach (var pageLine in WebEngine.Text(web))
+                        Line(depth + 1, pageLine);
                     return;
                 case Image image:
                     if (tap != null)
@@ -200,9 +206,19 @@ namespace Stubs.Phone
             : element is Layout or ContentView or ScrollView ? Children(element).SelectMany(Captions)
             : Enumerable.Empty<string>();
 
+        // Colours that mark a row (its own background, an empty label's, other than white), by their Forms names.
+        static IEnumerable<string> Marks(Element element) =>
+            element is VisualElement { IsVisible: false } || Tappable(element) ? Enumerable.Empty<string>()
+            : (element is VisualElement v && (element is Layout || element is Label { Text: null or "" }) && v.BackgroundColor != Color.Default && v.BackgroundColor != Color.White
+                ? new[] { "(colour " + ColourName(v.BackgroundColor) + ")" } : Enumerable.Empty<string>())
+                .Concat(element is Layout or ContentView ? Children(element).SelectMany(Marks) : Enumerable.Empty<string>());
+
+        static string ColourName(Color c) => typeof(Color).GetFields(BindingFlags.Public | BindingFlags.Static).Where(f => f.FieldType == typeof(Color))
+            .FirstOrDefault(f => ((Color)f.GetValue(null)).ToHex() == c.ToHex())?.Name ?? c.ToHex();
+
         void RowView(Element view, int depth, Target target)
         {
-            Numbered(depth, "row " + string.Join(" / ", Captions(view).Where(c => !string.IsNullOrEmpty(c))), target);
+            Numbered(depth, "row " + string.Join(" / ", Captions(view).Where(c => !string.IsNullOrEmpty(c))) + string.Concat(Marks(view).Select(m => " " + m)), target);
             captioned = true;
             View(view, depth + 1);
             captioned = false;
@@ -220,6 +236,8 @@ namespace Stubs.Phone
 
         void List(ListView list, int depth)
         {
+            if (list.IsPullToRefreshEnabled && Pull == null)
+                Pull = ((IListViewController)list).SendRefreshing;
             View(list.Header as Element, depth);
             var items = ((ITemplatedItemsView<Cell>)list).TemplatedItems;
             if (list.IsGroupingEnabled)
@@ -272,8 +290,12 @@ namespace Stubs.Phone
                         RowView(viewCell.View, depth, target);
                     else
                         View(viewCell.View, depth);
-                    return;
+                    break;
             }
+            // A row's context actions (long press or swipe on a phone) are listed under it.
+            if (target != null)
+                foreach (var action in cell.ContextActions.Where(a => a.IsEnabled))
+                    Numbered(depth + 1, "action " + action.Text, new Target { Tap = ((IMenuItemController)action).Activate });
         }
 
         void Collection(CollectionView collection, int depth)

@@ -2,6 +2,7 @@
 // (appearing, disappearing, back button, flyout menu), answers its alerts, action sheets and prompts, and
 // passes it the user's touches, one command at a time, on the main thread.
 using System.Globalization;
+using System.Reflection;
 using System.Text;
 using Xamarin.Forms;
 using Xamarin.Forms.Internals;
@@ -64,6 +65,7 @@ pick N ITEM              choose ITEM (its text or its number) in picker N
 toggle N                 flip switch or check box N
 date N YYYY-MM-DD        set date picker N (time N HH:MM for a time picker)
 back | menu              the back button | open the side menu
+pull                     pull down the list to refresh it
 ok [TEXT] | cancel | choose N|TEXT   answer an alert, a prompt, an action sheet
 scan [CODE] | file [PATH] | nfc TEXT[|TEXT] | gps LAT LON (gps alone: no fix) | beacon ID MAJOR MINOR [DISTANCE [NAME]][;...]
 sleep | resume | wait [SECONDS] | show | quit";
@@ -91,6 +93,8 @@ sleep | resume | wait [SECONDS] | show | quit";
             Main.Invoke(() =>
             {
                 App = CreateApp();
+                // As on Android, the page under a closed modal appears before the closing code goes on.
+                App.ModalPopped += (sender, e) => UpdateShown();
                 App.SendStart();
                 return 0;
             });
@@ -176,6 +180,9 @@ sleep | resume | wait [SECONDS] | show | quit";
                 case "quit":
                     App.SendSleep();
                     Quit = true;
+                    break;
+                case "pull":
+                    (display.Pull ?? throw new ArgumentException("nothing here refreshes on a pull"))();
                     break;
                 case "show":
                     break;
@@ -326,7 +333,10 @@ sleep | resume | wait [SECONDS] | show | quit";
             foreach (var page in gone)
                 page.SendDisappearing();
             foreach (var page in come)
+            {
+                WebEngine.WatchAll(page);
                 page.SendAppearing();
+            }
             return gone.Count + come.Count > 0;
         }
 
@@ -336,6 +346,8 @@ sleep | resume | wait [SECONDS] | show | quit";
             MessagingCenter.Unsubscribe<Page, ActionSheetArguments>(this, Page.ActionSheetSignalName);
             MessagingCenter.Unsubscribe<Page, PromptArguments>(this, Page.PromptSignalName);
             Main.Stop();
+            // The app's process ends with the phone: the pages it left subscribed hear nothing more.
+            typeof(MessagingCenter).GetMethod("ClearSubscribers", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
         }
     }
 }

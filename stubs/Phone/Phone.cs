@@ -33,6 +33,9 @@ namespace Stubs.Phone
             Browser.Opened += Opened;
             Vibration.Vibrated += Vibrated;
             FilePicker.Choose = () => Ask("file", "FILES open: type file <path>");
+            // The app uploads its logs to the base address in this preference; PHONE_LOG_UPLOAD_URL sets it.
+            if (!string.IsNullOrEmpty(Environment.GetEnvironmentVariable("PHONE_LOG_UPLOAD_URL")))
+                Preferences.Set("LogUploadUrl", Environment.GetEnvironmentVariable("PHONE_LOG_UPLOAD_URL"));
         }
 
         public bool NotificationsReady { get; private set; }

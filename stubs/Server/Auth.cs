@@ -100,7 +100,8 @@ public static class Auth
 			return error == null ? Results.Redirect("/Responsabile/RespPendingApprMobile") : Page(400, "Approvazione", error);
 		});
 
-		app.MapFallback((HttpContext c) =>
+		// Any path, also the older portal's .aspx pages (the default fallback skips paths that look like files).
+		app.MapFallback("{*path}", (HttpContext c) =>
 		{
 			var path = c.Request.Path.Value?.Trim('/') ?? "";
 			if (path.StartsWith("api/", StringComparison.OrdinalIgnoreCase) || !HttpMethods.IsGet(c.Request.Method))

@@ -286,7 +286,7 @@ public static class Reports
 
 	/// <summary>
 	/// One row per day: expected hours from the employee's week (WeekMinutes, Sunday first), "F" on
-	/// Sundays and holidays, overtime detected from the day's clock-ins, and the day's allowances.
+	/// Sundays and holidays, and overtime detected from the day's clock-ins.
 	/// </summary>
 	static object Cards(Call c)
 	{
@@ -295,7 +295,6 @@ public static class Reports
 		var week = c.Store.First("employees", e => e.Is("IDDipWeb", dip))?["WeekMinutes"] as JsonArray;
 		var holidays = (c.Store.Settings["Holidays"] as JsonArray)?.Select(h => h?.ToString()).ToHashSet() ?? new HashSet<string>();
 		var timbs = c.Store.Find("timbs", t => t.Is("IDDipWeb", dip));
-		var allowances = Rendered(c, "allowance", from, to);
 		var rows = new List<JsonObject>();
 		for (var day = from; day <= to && rows.Count < 400; day = day.AddDays(1))
 		{
@@ -306,8 +305,7 @@ public static class Reports
 			rows.Add(new JsonObject
 			{
 				["IDDipWeb"] = dip, ["PresGGData"] = J.Iso(day), ["OreTEO"] = Math.Round(expected / 60f, 2), ["MinutiTEO"] = expected, ["TipoFest"] = holiday ? "F" : "",
-				["MinutiSTR"] = over, ["OreSTR"] = Api.Hours(over),
-				["IndCau"] = string.Join(", ", allowances.Where(a => a.Date("PresGGData")?.Date == day).Select(a => a.Str("PresCauDescriz")))
+				["MinutiSTR"] = over, ["OreSTR"] = Api.Hours(over)
 			});
 		}
 		return rows;

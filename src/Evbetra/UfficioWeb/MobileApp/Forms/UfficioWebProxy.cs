@@ -23,7 +23,8 @@ namespace Evbetra.UfficioWeb.MobileApp.Forms
     {
         private const string AcceptHeaderApplicationJson = "application/json";
         private string _accessToken;
-        private readonly string _apiUrl;
+        // Read at each call: a proxy held by a long-lived page outlives the first-run setup and address changes.
+        private string _apiUrl => Helpers.Resolver.Resolve<Evbetra.UfficioWeb.MobileApp.Forms.Services.SettingsService>().GetWebApiUrl() is string url && url.Length > 0 ? url + "/api/mobileapp/" : "";
         private UserInfo _userInfo;
         private readonly AsyncRetryPolicy<HttpResponseMessage> _policy;
 
@@ -37,15 +38,6 @@ namespace Evbetra.UfficioWeb.MobileApp.Forms
 
         public UfficioWebProxy()
         {
-            var settingsService = Helpers.Resolver.Resolve<Evbetra.UfficioWeb.MobileApp.Forms.Services.SettingsService>();
-            var urlPortal = settingsService.GetWebApiUrl();
-            if (urlPortal?.Length > 0)
-            {
-                _apiUrl = urlPortal + "/api/mobileapp/";
-            }
-            else
-                _apiUrl = "";
-
             var sessionService = Helpers.Resolver.Resolve<Evbetra.UfficioWeb.MobileApp.Forms.Services.SessionService>();
             _userInfo = sessionService.GetCurrentUserInfo();
             _accessToken = _userInfo?.AccessToken;
@@ -71,6 +63,8 @@ namespace Evbetra.UfficioWeb.MobileApp.Forms
 
         private HttpClient CreateRestClient()
         {
+            // The signed-in user's current token: a proxy held by a long-lived page outlives sign-ins.
+            _accessToken = Helpers.Resolver.Resolve<Evbetra.UfficioWeb.MobileApp.Forms.Services.SessionService>().GetCurrentUserInfo()?.AccessToken;
             return new HttpClient
             {
                 BaseAddress = new Uri(_apiUrl),
@@ -341,7 +335,8 @@ namespace Evbetra.UfficioWeb.MobileApp.Forms
         {
             try
             {
-                var result = await CreateRestClient().DeleteAsync(apiname);
+                // Through the retry policy, as every other call: an expired token is refreshed once.
+                var result = await _policy.ExecuteAsync(() => CreateRestClient().DeleteAsync(apiname));
                 if (result.IsSuccessStatusCode)
                     return true;
                 else

@@ -4,7 +4,7 @@ namespace Evbetra.UfficioWeb.MobileApp.Forms.Dto
 {
     /// <summary>
     /// One day of the attendance card. TipoFest "F" or "P" marks a holiday; MinutiSTR is the
-    /// overtime detected and IndCau the allowance causes of the day.
+    /// overtime detected.
     /// </summary>
     public class PresCartWebGGDto
     {
@@ -14,6 +14,5 @@ namespace Evbetra.UfficioWeb.MobileApp.Forms.Dto
         public int? MinutiTEO { get; set; }
         public string TipoFest { get; set; }
         public int? MinutiSTR { get; set; }
-        public string IndCau { get; set; }
     }
 }

@@ -18,7 +18,6 @@ namespace Evbetra.UfficioWeb.MobileApp.Forms.Model
                 DateKey = dto.PresGGData,
                 IDDipWeb = dto.IDDipWeb,
                 MinutiSTR = dto.MinutiSTR ?? 0,
-                IndCau = dto.IndCau,
             };
         }
 

@@ -190,8 +190,11 @@ namespace Evbetra.UfficioWeb.MobileApp.Forms.Pages
         async private void ListAllegati_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
             // Each item is bound directly as the attachment name, and that name is what gets
-            // downloaded.
-            await DownloadFile(e.CurrentSelection[0].ToString());
+            // downloaded. The selection is cleared so the same attachment can be tapped again.
+            if (e.CurrentSelection.Count == 0) return;
+            var allegato = e.CurrentSelection[0].ToString();
+            ListAllegati.SelectedItem = null;
+            await DownloadFile(allegato);
         }
 
 

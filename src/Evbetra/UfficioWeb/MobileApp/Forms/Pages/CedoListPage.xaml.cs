@@ -50,7 +50,7 @@ namespace Evbetra.UfficioWeb.MobileApp.Forms.Pages
             ListViewPrincipaleCedo.SetBinding(ListView.ItemsSourceProperty, "CedoList", BindingMode.OneWay);
             ListViewPrincipaleCU.SetBinding(ListView.ItemsSourceProperty, "CuList", BindingMode.OneWay);
 
-            ListViewPrincipaleCedo.ItemSelected += async (sender, e) =>
+            ListViewPrincipaleCedo.ItemSelected += async (sender, e) => await Downloading(async () =>
             {
                 if (ListViewPrincipaleCedo.SelectedItem == null)
                 {
@@ -85,8 +85,8 @@ namespace Evbetra.UfficioWeb.MobileApp.Forms.Pages
                 {
                     _platformHelpers.ShowSavedFile(fullFilePath);
                 }
-            };
-            ListViewPrincipaleCU.ItemSelected += async (sender, e) =>
+            });
+            ListViewPrincipaleCU.ItemSelected += async (sender, e) => await Downloading(async () =>
             {
                 if (ListViewPrincipaleCU.SelectedItem == null)
                 {
@@ -117,7 +117,7 @@ namespace Evbetra.UfficioWeb.MobileApp.Forms.Pages
                 {
                     _platformHelpers.ShowSavedFile(fullFilePath);
                 }
-            };
+            });
 
             ToolbarItemRefresh.Clicked += async (sender, e) =>
             {
@@ -133,6 +133,22 @@ namespace Evbetra.UfficioWeb.MobileApp.Forms.Pages
                 }
             };
         }
+        /// <summary>
+        /// A failed download is told to the user, as on the notice page, instead of ending the app.
+        /// </summary>
+        private async Task Downloading(Func<Task> download)
+        {
+            try
+            {
+                await download();
+            }
+            catch (Exception ex)
+            {
+                setBusyDownloading(false);
+                await DisplayAlert("", "Impossibile scaricare l'allegato " + ex.Message, "OK");
+            }
+        }
+
         private async void CedoListPage_CurrentPageChanged(object sender, EventArgs e)
         {
             // The TabbedPage takes the title of the selected tab, so the navigation bar names the

@@ -57,7 +57,7 @@ namespace Evbetra.UfficioWeb.MobileApp.Forms.Pages
             DtFrom = preselectedDate.HasValue ? preselectedDate.Value : DateTime.Now;
             DtTo = preselectedDate.HasValue ? preselectedDate.Value : DateTime.Now;
             TimeFrom = new TimeSpan(0, 0, 0);
-            TimeFrom = new TimeSpan(0, 0, 0);
+            TimeTo = new TimeSpan(0, 0, 0);
             SaveCommand = new Command(async () =>
             {
                 IsLoadingData = true;

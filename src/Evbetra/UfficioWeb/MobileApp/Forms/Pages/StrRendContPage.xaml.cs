@@ -75,6 +75,9 @@ namespace Evbetra.UfficioWeb.MobileApp.Forms.Pages
             set
             {
                 SetProperty(ref _SelectedPresCau, value);
+                // The report is saved from Item, so the picked cause goes into it.
+                if (value != null && Item != null)
+                    Item.IDPresCau = value.IDPresCau;
             }
         }
 
@@ -169,6 +172,7 @@ namespace Evbetra.UfficioWeb.MobileApp.Forms.Pages
                         }
                     }
                 }                
+                SelectedPresCau = PresCauList?.FirstOrDefault(c => c.IDPresCau == Item?.IDPresCau);
             }
             catch (Exception ex)
             {

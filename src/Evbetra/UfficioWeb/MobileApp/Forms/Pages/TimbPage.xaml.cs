@@ -57,6 +57,7 @@ namespace Evbetra.UfficioWeb.MobileApp.Forms.Pages
 
             ButtonNfc.Text = MaterialIcons.MaterialIcons.MIglass;
             ButtonQrCode.Text = Glyphicons.FontGlyphicons.GIqrcode;
+            ButtonBeacon.Text = Glyphicons.FontGlyphicons.GIlight_beacon;
             wireEvents();
         }
 
@@ -117,12 +118,18 @@ namespace Evbetra.UfficioWeb.MobileApp.Forms.Pages
                     p.TimbSelected += async (s, ev) =>
                     {
                         var selectedVm = (s as QRCodeTimb).model;
-                        // NFC data is passed as null and notes as an empty string; the non-empty
-                        // QR text is what skips the GPS prompt.
-                        await this.timbra(selectedVm.Verso == 1, selectedVm.QRCodeText, null, null, "");
+                        // The QR text goes with the clock-in as its tag and skips the GPS prompt;
+                        // notes are an empty string.
+                        await this.timbra(selectedVm.Verso == 1, selectedVm.QRCodeText, null, selectedVm.QRCodeText, "");
                     };
                     await Navigation.PushModalAsync(p);
                 }
+            };
+            ButtonBeacon.Clicked += async (sender, e) =>
+            {
+                var p = new BeaconTimb();
+                p.BeaconSelected += async (s, ev) => await this.timbra(p.model.Verso == 1, "", p.model.BeaconData, p.model.BeaconData.Id, "");
+                await Navigation.PushModalAsync(p);
             };
 
             ListViewPrincipale.PropertyChanged += (sender, e) =>
@@ -256,10 +263,9 @@ namespace Evbetra.UfficioWeb.MobileApp.Forms.Pages
             {
                 LabelMessaggioPosizioneGps.IsVisible = true;
                 bool hasGpsSensor = await this._timbViewModel.GetPositionFromGps();
-                // Awaiting the loop never completes, so this must stay the last step of
-                // OnAppearing.
+                // The loop never completes, so it is left running rather than awaited.
                 if (hasGpsSensor)
-                    await startGetPostionLoop();
+                    _ = startGetPostionLoop();
                 else
                     disableGPS = true;
             }

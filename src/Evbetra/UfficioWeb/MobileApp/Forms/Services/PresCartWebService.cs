@@ -17,7 +17,8 @@ namespace Evbetra.UfficioWeb.MobileApp.Forms.Services
 
         /// <summary>
         /// Loads the day records for the range and fills each day's MinutiRend with the sum of
-        /// overtime report minutes for the same calendar date.
+        /// overtime report minutes for the same calendar date, and its IndCau with the causes of the
+        /// day's allowance reports.
         /// </summary>
         public async Task<IEnumerable<StrWeekDayModel>> GetStrWeekDay(long idDipWeb, DateTime dtFrom, DateTime dtTo)
         {
@@ -43,8 +44,6 @@ namespace Evbetra.UfficioWeb.MobileApp.Forms.Services
                 DtTo = dtTo
             };
 
-            // The allowance reports fetched here are never read below; only the overtime reports
-            // feed MinutiRend.
             var rend2 = await UffWebProxy.GetAsync<GetPresGGRendTempoIndByDip, IEnumerable<PresGGRendTempoDto>>("GetPresGGRendTempoIndByDip", sc2);
             foreach (var it in dt)
             {
@@ -52,6 +51,7 @@ namespace Evbetra.UfficioWeb.MobileApp.Forms.Services
                 // count as zero; a day with no reports gets 0. The sum is cast to short, so a
                 // total above 32767 minutes wraps to a negative value without an error.
                 it.MinutiRend = (short)rend.Where(r => r.PresGGData.Date == it.DateKey.Date).Sum(arg => arg.Minuti.GetValueOrDefault());
+                it.IndCau = string.Join(", ", rend2.Where(r => r.PresGGData.Date == it.DateKey.Date).Select(r => r.PresCauDescriz));
             }
 
             return dt;

@@ -28,10 +28,7 @@ namespace Evbetra.UfficioWeb.MobileApp.Forms.Services
 
         public IUserDb UserDb { get; set; }
 
-        /// <summary>
-        /// The lowercase hh is a 12-hour clock, so 14:00 would be formatted as 02.
-        /// </summary>
-        protected const string DateGetFormatString = "yyyy-MM-ddThh:mm:ss";
+        protected const string DateGetFormatString = "yyyy-MM-ddTHH:mm:ss";
 
 
         public ServiceBase()
@@ -85,12 +82,15 @@ namespace Evbetra.UfficioWeb.MobileApp.Forms.Services
 
                 return result;
             }
+            var cached = collection.FindAll().ToList();
             //retrieve and clear/insert in database in the background
             Task.Run(async () => {
                 try
                 {
                     var result = await remoteDataRetriveFunc();
-
+                    // The proxy answers null when the portal cannot be reached: the cache is kept.
+                    if (result == null)
+                        return;
                     UserDb.Db.DropCollection(key);
                     collection.InsertBulk(result);
                 }
@@ -100,9 +100,9 @@ namespace Evbetra.UfficioWeb.MobileApp.Forms.Services
                 }
             });
 
-            // Returns the rows that were there before the background refresh, so fresh data
-            // appears only on the next call.
-            return collection.FindAll();
+            // Returns the rows that were there before the background refresh (read before it starts,
+            // as it drops the collection), so fresh data appears only on the next call.
+            return cached;
         }
 
         public async Task<T> TryGetData<T>(Func<Task<T>> remoteDataRetriveFunc, string key)
@@ -118,12 +118,15 @@ namespace Evbetra.UfficioWeb.MobileApp.Forms.Services
 
                 return result;
             }
+            var first = collection.FindAll().First();
             //retrieve and clear/insert in database in the background
             Task.Run(async () => {
                 try
                 {
                     var result = await remoteDataRetriveFunc();
-
+                    // The proxy answers null when the portal cannot be reached: the cache is kept.
+                    if (result == null)
+                        return;
                     UserDb.Db.DropCollection(key);
                     collection.Insert(result);
                 }
@@ -134,7 +137,7 @@ namespace Evbetra.UfficioWeb.MobileApp.Forms.Services
             });
 
             // Returns the first stored item. An empty cache was handled above.
-            return collection.FindAll().First();
+            return first;
         }
 
         public async Task SaveData<T>(IEnumerable<T> data, string key)

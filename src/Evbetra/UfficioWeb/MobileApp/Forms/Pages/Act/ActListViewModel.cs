@@ -61,7 +61,9 @@ namespace Evbetra.UfficioWeb.MobileApp.Forms.Pages.Act
                         lastGroup.Remove(lastItem);
                     }                    
                 }
-                var actsDto = await _actService.GetActByDipAsync(User.IdDipWeb, dateFrom, dateTo);
+                // Whole months are fetched, as they are shown: the next load starts before the
+                // oldest month, so its first days would otherwise never be asked for.
+                var actsDto = await _actService.GetActByDipAsync(User.IdDipWeb, new DateTime(dateFrom.Year, dateFrom.Month, 1), new DateTime(dateTo.Year, dateTo.Month, 1).AddMonths(1).AddDays(-1));
                 // Whole-month difference that ignores the day, e.g. month 2 of year Y-1 to month 3
                 // of year Y gives 1 + 12 = 13.
                 var monthDiff = (dateTo.Month - dateFrom.Month) + 12 * (dateTo.Year - dateFrom.Year);

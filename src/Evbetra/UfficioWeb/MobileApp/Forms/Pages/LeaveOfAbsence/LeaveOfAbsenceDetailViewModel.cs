@@ -152,9 +152,10 @@ namespace Evbetra.UfficioWeb.MobileApp.Forms.Pages.LeaveOfAbsence
             IsEventDateVisible = !string.IsNullOrEmpty(CurrentLeaveOfAbsence.EventDateDescription);
             IsActualRequestDateVisible = !string.IsNullOrEmpty(CurrentLeaveOfAbsence.ActualRequestDateDescription);
             IsNotesVisible = !string.IsNullOrEmpty(CurrentLeaveOfAbsence.Notes);
+            IsApprovalDateVisible = !string.IsNullOrEmpty(CurrentLeaveOfAbsence.ApprovalDateDescription);
 
             // State -1 is treated as a rejection, so the label names a rejection date; every other
-            // state, pending included, gets the approval caption even when no date exists.
+            // state gets the approval caption.
             if (leaveOfAbsence.State == -1)
             {
                 ApprovalDateLblDescription = "Data respingimento:";

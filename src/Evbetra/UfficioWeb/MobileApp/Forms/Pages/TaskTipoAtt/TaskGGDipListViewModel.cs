@@ -269,7 +269,8 @@ namespace Evbetra.UfficioWeb.MobileApp.Forms.Pages.TaskTipoAtt
                         IDTask = (Guid)taskGGDip.IDTask, 
                         TaskTipoAttDescriz = !string.IsNullOrWhiteSpace(taskGGDip.TipoAttExtendedDescriz) ? taskGGDip.TipoAttExtendedDescriz : taskGGDip.TipoAttDescriz, 
                         TaskDescriz = taskGGDip.Note, 
-                        OreProg = taskGGDip.OreProg
+                        OreProg = taskGGDip.OreProg,
+                        OreProgDescription = taskGGDip.OreProg + " h"
                     });
                 }
                 //...se la lista non è vuota, visualizza il SectionView relativo...

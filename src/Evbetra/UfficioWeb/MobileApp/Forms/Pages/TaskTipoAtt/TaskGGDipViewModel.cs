@@ -434,11 +434,12 @@ namespace Evbetra.UfficioWeb.MobileApp.Forms.Pages.TaskTipoAtt
         public string OreConsLblTxt => "Consuntivo:";
 
         /// <summary>
-        /// minCons must be between 0 and 959. Hours only go from 0 to 15 and Minutes from 0 to 59,
-        /// so any other value makes First throw. For example, 270 selects hour 04 and minute 30.
+        /// Hours only go from 0 to 15 and Minutes from 0 to 59, so minCons is kept between 0 and
+        /// 959 (no free time left gives 0). For example, 270 selects hour 04 and minute 30.
         /// </summary>
         private void SetMinCons(int minCons)
         {
+            minCons = Math.Min(Math.Max(minCons, 0), 959);
             this.SelectedConsHour = this.Hours.First(x => x.Value == (minCons / 60));
             this.SelectedConsMinute = this.Minutes.First(x => x.Value == (minCons % 60));
         }
@@ -605,7 +606,7 @@ namespace Evbetra.UfficioWeb.MobileApp.Forms.Pages.TaskTipoAtt
                         // edited task id is passed along with it.
                         var idTaskGGDip = Guid.NewGuid();
                         await this._taskService.AddTaskGGDip(idTaskGGDip, User.IdDipWeb, this._currentDate, this.SelectedTipoAtt.IDAziWeb, this.SelectedTipoAtt.IDTipoAtt,
-                            this.MinCons, this.MinStr, this.Notes, this._idTask, string.Empty, this.IsTipoDestStrBancaOreChecked ? 2 : 1);
+                            this.MinCons, this.MinStr, this.Notes, this._idTask, string.Empty, this.IsTipoDestStrBancaOreChecked || this.TipoDestStrSetting == 2 ? 2 : 1);
 
                         // A value row is written for every template, including those left empty,
                         // all linked to the entry just created.

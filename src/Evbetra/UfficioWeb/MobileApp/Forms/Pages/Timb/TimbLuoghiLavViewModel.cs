@@ -228,13 +228,14 @@ namespace Evbetra.UfficioWeb.MobileApp.Forms.Pages.Timb
         }
 
         /// <summary>
-        /// Runs on a timer thread. The time is advanced locally once per second instead of being
-        /// read again from the server, so it may drift away from it.
+        /// Runs on a timer thread, so the label is set on the main thread. The time is advanced
+        /// locally once per second instead of being read again from the server, so it may drift
+        /// away from it.
         /// </summary>
         private void OnClockTimedEvent(Object source, ElapsedEventArgs e)
         {
             CurrentTime = CurrentTime.AddSeconds(1);
-            CurrentTimeLbl = CurrentTime.ToString("H:mm:ss");
+            Device.BeginInvokeOnMainThread(() => CurrentTimeLbl = CurrentTime.ToString("H:mm:ss"));
         }
 
         public Command StopClockTimerCmd => new Command(() =>
@@ -404,8 +405,8 @@ namespace Evbetra.UfficioWeb.MobileApp.Forms.Pages.Timb
                             // The picked terminal is looked up again by IDTerm in the full
                             // geolocalized list; if it is not found, the clock-in is sent with no
                             // terminal.
-                            context.PresTermSelected += async (sender, e) => await AddTimbAsync(entrance, currentLocation, GeolocalizedPresTermList.FirstOrDefault(x => x.IDTerm == e.IDTerm), popModal: true);
-                            context.TimbWithoutTermSelected += async (sender, e) => await AddTimbAsync(entrance, currentLocation, popModal: true);
+                            context.PresTermSelected += async (sender, e) => await ShowAddTimbErrorsAsync(() => AddTimbAsync(entrance, currentLocation, GeolocalizedPresTermList.FirstOrDefault(x => x.IDTerm == e.IDTerm), popModal: true));
+                            context.TimbWithoutTermSelected += async (sender, e) => await ShowAddTimbErrorsAsync(() => AddTimbAsync(entrance, currentLocation, popModal: true));
                             await Navigation.PushModalAsync(new NavigationPage(selectPresTermPage));
                         }
                     }
@@ -417,6 +418,23 @@ namespace Evbetra.UfficioWeb.MobileApp.Forms.Pages.Timb
                     await Application.Current.MainPage.DisplayAlert("Attenzione", ex.Message, "OK");
                 }
             });
+
+        /// <summary>
+        /// A failed clock-in is shown to the user and gives the buttons back.
+        /// </summary>
+        private async Task ShowAddTimbErrorsAsync(Func<Task> addTimb)
+        {
+            try
+            {
+                await addTimb();
+            }
+            catch (Exception ex)
+            {
+                IsLoadingData = false;
+                Log.Error(ex, "Errore durante il tentativo di inserimento di una Timbratura");
+                await Application.Current.MainPage.DisplayAlert("Attenzione", ex.Message, "OK");
+            }
+        }
 
         /// <summary>
         /// Sends one clock-in. A non-null date marks it as manual and supplies the date and the
@@ -481,7 +499,7 @@ namespace Evbetra.UfficioWeb.MobileApp.Forms.Pages.Timb
             {
                 SelectPresTermPage selectPresTermPage = new SelectPresTermPage(GeolocalizedPresTermList, TimbLuogoLavRequired, true);
                 var context = (SelectPresTermViewModel)selectPresTermPage.BindingContext;
-                context.AddManualTimb += async (sender, e) =>
+                context.AddManualTimb += async (sender, e) => await ShowAddTimbErrorsAsync(async () =>
                 {
                     var currentLocation = await GetCurrentLocationAsync();
                     // The picker returns date parts as strings; seconds are fixed to 0 because
@@ -490,7 +508,7 @@ namespace Evbetra.UfficioWeb.MobileApp.Forms.Pages.Timb
                     // The terminal is matched by comparing IDTerm as text with the chosen
                     // Terminale; when nothing matches, the clock-in has no terminal.
                     await AddTimbAsync(e.Verso.ToUpper() == "E", currentLocation, GeolocalizedPresTermList.FirstOrDefault(x => x.IDTerm.ToString() == e.Terminale), date, popModal: true);
-                };
+                });
                 await Navigation.PushModalAsync(new NavigationPage(selectPresTermPage));
             });
 
