@@ -172,6 +172,8 @@ public class ClockInTests : AppTest, IDisposable
 		Tap("button ENTRATA");
 		Assert.Contains("salvata sul telefono", Screen);
 		Assert.Contains("/ Entrata (Offline)", Screen);
+		Tap("button USCITA");
+		Assert.Contains("/ Uscita (Offline)", Screen);
 		Assert.Empty(Timbs(2));
 
 		settings.SetWebApiUrl(portal);
@@ -179,7 +181,7 @@ public class ClockInTests : AppTest, IDisposable
 		await new PeriodicWebCall(60).StartJob();
 		Do("show");
 
-		Assert.Equal("E", Assert.Single(Timbs(2)).Str("Verso"));
+		Assert.Equal(new[] { "E", "U" }, Timbs(2).Select(t => t.Str("Verso")));
 		Assert.Contains("/ Entrata", Screen);
 		Assert.DoesNotContain("(Offline)", Screen);
 	}

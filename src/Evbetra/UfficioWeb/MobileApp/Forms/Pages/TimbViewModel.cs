@@ -131,6 +131,7 @@ namespace Evbetra.UfficioWeb.MobileApp.Forms.Pages
                         throw new Exception("Impossibile contattare il server: timbratura non inserita");
 
                     timb.LocalID = Guid.NewGuid();
+                    timb.DataInput = now;
                     timb.Anno = now.Year.ToString();
                     timb.Mese = now.Month.ToString();
                     timb.Giorno = now.Day.ToString();

@@ -32,14 +32,14 @@ namespace Evbetra.UfficioWeb.MobileApp.Forms.Services
         {
             var dbt = this.UserDb.Db.GetCollection<TimbDto>();
             // Only punches not yet confirmed by the server; pushed ones stay in the collection
-            // with the flag set.
-            var q = dbt.Find(x => x.Pushed == false);
+            // with the flag set. Read at once, in the order they were taken (the id is random).
+            var q = dbt.Find(x => x.Pushed == false).OrderBy(x => x.DataInput).ToList();
 
             return q;
         }
 
         /// <summary>
-        /// Sends pending punches in stored order and returns how many were confirmed.
+        /// Sends pending punches in the order they were taken and returns how many were confirmed.
         /// </summary>
         public async Task<int> PushLocalTimb()
         {
