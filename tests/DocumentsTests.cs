@@ -58,6 +58,16 @@ public class DocumentsTests : AppTest
 		Tap("tab Certificazione Unica");
 		Tap("CU  2025");
 		Assert.Contains("CU2025.pdf", Do("ok"));
+
+		// The page stays open across a logout: it must then list the next user's own payslips.
+		Menu("Disconnetti");
+		Do("ok");
+		Type("(Nome utente)", "laura.bianchi");
+		Type("(Password)", "Bianchi2026!");
+		Tap("button Accedi");
+		Tap("tab Cedolini");
+		Assert.Contains("novembre 2026", Screen);
+		Assert.DoesNotContain("ottobre 2026", Screen);
 	}
 
 	[Fact]

@@ -23,9 +23,29 @@ namespace Evbetra.UfficioWeb.MobileApp.Forms
     {
         private const string AcceptHeaderApplicationJson = "application/json";
         private string _accessToken;
-        // Read at each call: a proxy held by a long-lived page outlives the first-run setup and address changes.
-        private string _apiUrl => Helpers.Resolver.Resolve<Evbetra.UfficioWeb.MobileApp.Forms.Services.SettingsService>().GetWebApiUrl() is string url && url.Length > 0 ? url + "/api/mobileapp/" : "";
-        private UserInfo _userInfo;
+        // Read at each call: a proxy held by a long-lived page outlives the first-run setup, address changes and sign-ins.
+        private string _apiUrl
+        {
+            get
+            {
+                var settingsService = Helpers.Resolver.Resolve<Evbetra.UfficioWeb.MobileApp.Forms.Services.SettingsService>();
+                var urlPortal = settingsService.GetWebApiUrl();
+                if (urlPortal?.Length > 0)
+                {
+                    return urlPortal + "/api/mobileapp/";
+                }
+                else
+                    return "";
+            }
+        }
+        private UserInfo _userInfo
+        {
+            get
+            {
+                var sessionService = Helpers.Resolver.Resolve<Evbetra.UfficioWeb.MobileApp.Forms.Services.SessionService>();
+                return sessionService.GetCurrentUserInfo();
+            }
+        }
         private readonly AsyncRetryPolicy<HttpResponseMessage> _policy;
 
         #region min api version warnings
@@ -38,8 +58,6 @@ namespace Evbetra.UfficioWeb.MobileApp.Forms
 
         public UfficioWebProxy()
         {
-            var sessionService = Helpers.Resolver.Resolve<Evbetra.UfficioWeb.MobileApp.Forms.Services.SessionService>();
-            _userInfo = sessionService.GetCurrentUserInfo();
             _accessToken = _userInfo?.AccessToken;
 
             _policy = Policy.HandleResult<HttpResponseMessage>(r => r.StatusCode == System.Net.HttpStatusCode.Unauthorized)
@@ -53,7 +71,6 @@ namespace Evbetra.UfficioWeb.MobileApp.Forms
                 RestClientWrapper restClient = new RestClientWrapper();
                 var userInfo = await restClient.RefreshLoginAsync();
                 _accessToken = userInfo.AccessToken;
-                _userInfo = userInfo;
             }
             catch (Exception ex)
             {
