@@ -83,6 +83,10 @@ public class OvertimeTests : AppTest
 		Assert.Contains("row Straordinario festivo / 2:00", Tap("button Salva"));
 		Assert.Single(Reports("STRF"));
 
+		Store.Update("reports", r => r.Is("IDPresCau", "STRF"), r => r["LivelloApprovazione"] = 5);
+		Assert.Contains("ALERT Info: Rendicontazione di Straordinario non eliminata", Do("tap " + (N("row Straordinario festivo") + 1)));
+		Assert.Contains("row Straordinario festivo", Do("ok"));
+		Store.Update("reports", r => r.Is("IDPresCau", "STRF"), r => r["LivelloApprovazione"] = 0);
 		Do("tap " + (N("row Straordinario festivo") + 1));
 		Assert.DoesNotContain("Straordinario festivo", Screen);
 		Assert.Empty(Reports("STRF"));

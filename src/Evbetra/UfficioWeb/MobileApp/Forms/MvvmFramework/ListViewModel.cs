@@ -20,7 +20,18 @@ namespace Evbetra.UfficioWeb.MobileApp.Forms.MvvmFramework
         protected ListViewModel()
         {
             RefreshCommand = new Command(async () => await Refresh());
-            DeleteCommand = new Command<T>(async item => await DeleteItem(item));
+            DeleteCommand = new Command<T>(async item =>
+            {
+                // A refused deletion is shown and the item stays.
+                try
+                {
+                    await DeleteItem(item);
+                }
+                catch (Exception ex)
+                {
+                    AlertMessage(ex.Message);
+                }
+            });
         }
 
         public ObservableCollection<T> ListItems
