@@ -216,7 +216,7 @@ public class RequestsTests : AppTest
 	[Fact]
 	public void AgendaShowsTheDaysOfTheWeek()
 	{
-		Store.Update("employees", e => e.Is("IDDipWeb", 1), e => e["WeekMinutes"] = new JsonArray(450, 450, 450, 450, 450, 450, 450));
+		Store.Update("employees", e => e.Is("IDDipWeb", 1), e => e["WeekMinutes"] = new JsonArray(492, 492, 492, 492, 492, 492, 492));
 		Store.Add("requests", Request("SMART", 0, -1, 1));
 		Store.Add("trips", new JsonObject { ["IDAct"] = Guid.NewGuid().ToString(), ["IDDipWeb"] = 1, ["LivelloApprovazione"] = 5, ["LuogoTrasferta"] = "Genova", ["DataInizio"] = J.Iso(DateTime.Today), ["DataFine"] = J.Iso(DateTime.Today) });
 		Store.Add("reports", new JsonObject { ["IDRend"] = Guid.NewGuid().ToString(), ["IDDipWeb"] = 1, ["PresGGData"] = J.Iso(DateTime.Today), ["IDPresCau"] = "STRF", ["PresCauDescriz"] = "Straordinario festivo", ["Minuti"] = 90, ["LivelloApprovazione"] = 0 });
@@ -228,7 +228,7 @@ public class RequestsTests : AppTest
 		var today = agenda.Split('\n').Single(l => l.Contains(Day(0)));
 		foreach (var part in new[] { "Lavoro agile", "Genova", "Straordinario festivo - 1:30 h", "Indennità mensa (INDM)", "Sviluppo software > Programmazione - 4:00 h" })
 			Assert.Contains(part, today);
-		Assert.Contains("ore previste 7:30", agenda);
+		Assert.Contains("ore previste 8:12", agenda);
 		Assert.Equal(7, agenda.Split('\n').Count(l => l.Contains("row ") && l.Contains("ore previste")));
 	}
 

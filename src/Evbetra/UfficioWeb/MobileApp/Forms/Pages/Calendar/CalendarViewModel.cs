@@ -249,7 +249,7 @@ namespace Evbetra.UfficioWeb.MobileApp.Forms.Pages.Calendar
             if (dayItem != null)
             {
                 int hours = (int)Math.Truncate(dayItem.OreTEO ?? 0.0f);
-                int min = (int)(((dayItem.OreTEO ?? 0.0f) - hours) * 60);
+                int min = (int)Math.Round(((dayItem.OreTEO ?? 0.0f) - hours) * 60);
                 calendarDay.OreTEODescription = $"ore previste {hours}:{min:00}";
                 // Type F or P, in either case, gives the day a gray background.
                 if (dayItem.TipoFest.ToUpper() == "F" || dayItem.TipoFest.ToUpper() == "P")
