@@ -168,7 +168,8 @@ public class LeaveTests : AppTest
 		Assert.DoesNotContain("Congedo per lutto", Do($"pick {N("picker")} Congedo parentale"));
 		Assert.Contains("Allegare il certificato di nascita del figlio.", Screen);
 		Type("Codice fiscale persona assistita", "rsslcu22a01f205b");
-		Type("Nessun valore", "1000");
+		Assert.Contains("entry \"0,05\" (Nessun valore)", Type("Nessun valore", "5"));
+		Type("Nessun valore", "0,053");
 		Do($"date {N("date") + 2} {DateTime.Today.AddDays(60):yyyy-MM-dd}");
 		Do($"date {N("date") + 4} {DateTime.Today.AddDays(-3):yyyy-MM-dd}");
 		Type("Inserire eventuali note", "Terzo figlio");
@@ -180,7 +181,7 @@ public class LeaveTests : AppTest
 		Assert.Contains($"row {Day(0)} - {Day(60)} / Congedo parentale / In attesa / 2", Screen);
 		var stored = Store.First("leaves", l => l.Is("Notes", "Terzo figlio"));
 		Assert.Equal("RSSLCU22A01F205B", stored.Str("AssistedFiscalCode"));
-		Assert.Equal(10m, stored.Dec("PartnerUsedDays"));
+		Assert.Equal(0.53m, stored.Dec("PartnerUsedDays"));
 		Assert.Equal(DateTime.Today.AddDays(-3), stored.Date("ActualRequestDate"));
 		var files = Store.Find("leaveAttachments", a => a.Is("LeaveOfAbsenceId", stored.Str("Id"))).Select(a => a.Str("FileName")).Order();
 		Assert.Equal(new[] { "nascita.pdf", "stato_famiglia.pdf" }, files);

@@ -74,7 +74,7 @@ namespace Evbetra.UfficioWeb.MobileApp.Forms.Pages.LeaveOfAbsence
 
                 // Setting Text fires TextChanged again. The second pass sees two decimals and
                 // leaves the value as it is.
-                view.Text = value.ToString("F");
+                view.Text = value.ToString("F2");
             }
             else
             {
