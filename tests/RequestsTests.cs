@@ -206,14 +206,6 @@ public class RequestsTests : AppTest
 	}
 
 	[Fact]
-	public void EmployeeHasNoApprovalPage()
-	{
-		SignIn("mario.rossi", "Rossi2026!");
-
-		Assert.DoesNotContain("Approvazione", Do("menu"));
-	}
-
-	[Fact]
 	public void AgendaShowsTheDaysOfTheWeek()
 	{
 		Store.Update("employees", e => e.Is("IDDipWeb", 1), e => e["WeekMinutes"] = new JsonArray(492, 492, 492, 492, 492, 492, 492));

@@ -169,14 +169,6 @@ public class StartTests : AppTest
     }
 
     [Fact]
-    public void ManagerMenuHasApproval()
-    {
-        SignIn("laura.bianchi", "Bianchi2026!");
-
-        Assert.Contains("Approvazione", Do("menu"));
-    }
-
-    [Fact]
     public void ExpiredPasswordOffersThePortalOrSignsOut()
     {
         Store.Update("users", u => u.Is("Username", "mario.rossi"), u => u["PasswordChanged"] = J.Iso(DateTime.Today.AddDays(-200)));

@@ -1,6 +1,6 @@
 // Stands in for the Xamarin.Essentials package (its library throws on every device call off a phone):
 // only the members the app calls. Device state comes from the phone stand-in through the settable
-// Connectivity.NetworkAccess, Geolocation.Position and FilePicker.Choose; Browser.Opened and Vibration.Vibrated tell it what the app did.
+// Geolocation.Position and FilePicker.Choose; Browser.Opened and Vibration.Vibrated tell it what the app did.
 using System.Globalization;
 using System.Runtime.InteropServices;
 using System.Text.Json;
@@ -49,7 +49,7 @@ namespace Xamarin.Essentials
 
     public static class Connectivity
     {
-        public static NetworkAccess NetworkAccess { get; set; } = NetworkAccess.Internet;
+        public static NetworkAccess NetworkAccess { get; } = NetworkAccess.Internet;
     }
 
     public readonly struct DevicePlatform

@@ -21,9 +21,7 @@ public static class Employee
 			return maxDays > 0 && changed != null && changed.Value.AddDays(maxDays) < DateTime.Now;
 		});
 		api.Get("GetAccumuliGrids", c => c.Store.Find("accumuli", a => a.Is("IDDipWeb", c.Dip)));
-		api.Post("GetCastRetDif", c => Api.Envelope(J.Array(c.Store.Find("castRetDif", a => a.Is("IDDipWeb", c.Dip)))));
 		api.Get("GetDipServices", c => Services(c));
-		api.Post("GetDipServices", c => Api.Envelope(J.Array(Services(c))));
 
 		foreach (var (address, setting) in new[]
 		{
@@ -60,11 +58,6 @@ public static class Employee
 			})));
 		});
 		api.Get("GetAllegatoAvvisoByName", c => Api.Base64(Notices(c).FirstOrDefault(n => n.Is("IDAvviso", c.Q("idAvviso")))?["Attachments"].Str(c.Q("name") ?? "")));
-		api.Post("GetAllegatoByAvviso", c =>
-		{
-			var notice = Notices(c).FirstOrDefault(n => n.Is("IDAvviso", c.Body.Str("Data")));
-			return Api.Base64(notice?["Attachments"] is JsonObject files && files.Count > 0 ? files.First().Value?.GetValue<string>() : null);
-		});
 		api.Post("LetturaAvviso", c => Read(c, false));
 		api.Post("ConfermaAvvisoPresaVisione", c => Read(c, true));
 

@@ -38,20 +38,6 @@ public static class Reports
 			return c.Store.Find("taskValues", v => v.Is("IDTask", task.Str("IDTask"))).Select(v => Value(c.Store, v, task.Long("TaskIDTipoAtt")).Without("IDTask")).ToList();
 		});
 		api.Post("AddTaskGGDip", AddTaskDay);
-		api.Post("UpdateTaskGGDip", c =>
-		{
-			var d = c.Data;
-			var row = Row(c, d.Str("IDTaskGGDip")) ?? throw new Reject(400, "Rendicontazione non trovata");
-			long cons = d.Long("MinCons") ?? 0, str = d.Long("MinStr") ?? 0;
-			CheckMinutes(c.Store, cons, str);
-			c.Store.Update("taskDays", t => t.Is("IDTaskGGDip", row.Str("IDTaskGGDip")), t =>
-			{
-				t["MinCons"] = cons; t["MinStr"] = str;
-				t["TipoDestStr"] = d.Long("TipoDestStr"); t["Note"] = d.Str("Note"); t["IDTaskGGDipExt"] = d.Str("IDTaskGGDipExt");
-			});
-			SyncOvertime(c, Row(c, row.Str("IDTaskGGDip")));
-			return Results.Ok();
-		});
 		api.Delete("DeleteTaskGGDip", c =>
 		{
 			if (Row(c, c.Id) == null) return Results.NotFound();
@@ -71,39 +57,12 @@ public static class Reports
 			c.Store.Add("taskDayValues", Value(c.Store, value, row.Long("IDTipoAtt")));
 			return Results.Ok();
 		});
-		api.Post("UpdateTaskGGDipValues", c =>
-		{
-			var d = c.Data;
-			var value = c.Store.First("taskDayValues", v => v.Is("IDTaskGGDipValues", d.Str("IDTaskGGDipValues")));
-			var row = value == null ? null : Row(c, value.Str("IDTaskGGDip"));
-			if (row == null) throw new Reject(400, "Valore non trovato");
-			value["IDTipoAttInfoSource"] = d.Str("IDTipoAttInfoSource");
-			value["Value"] = d.Str("Value");
-			var updated = Value(c.Store, value, row.Long("IDTipoAtt"));
-			c.Store.Update("taskDayValues", v => v.Is("IDTaskGGDipValues", d.Str("IDTaskGGDipValues")), v =>
-			{
-				foreach (var key in new[] { "IDTipoAttInfoSource", "Value", "TipoAttInfoSourceDescriz" }) v[key] = updated[key]?.DeepClone();
-			});
-			return Results.Ok();
-		});
-		api.Delete("DeleteTaskGGDipValues", c =>
-		{
-			var value = c.Store.First("taskDayValues", v => v.Is("IDTaskGGDipValues", c.Id));
-			if (value == null || Row(c, value.Str("IDTaskGGDip")) == null) return Results.NotFound();
-			c.Store.Remove("taskDayValues", v => v.Is("IDTaskGGDipValues", c.Id));
-			return Results.Ok();
-		});
 
 		// Overtime and allowance reports, attendance cards
 		api.Get("GetRendTempoStrPresCauByDip", c => Causes(c, "overtime"));
 		api.Get("GetRendTempoIndPresCauByDip", c => Causes(c, "allowance"));
 		api.Get("GetPresGGRendTempoStrByDip", c => Rendered(c, "overtime", c.Day("DtFrom"), c.Day("DtTo")));
 		api.Get("GetPresGGRendTempoIndByDip", c => Rendered(c, "allowance", c.Day("DtFrom"), c.Day("DtTo")));
-		api.Get("GetPresGGAutStrByDip", c =>
-		{
-			var first = new DateTime((int)c.Number("Year"), (int)c.Number("Month"), 1);
-			return Rendered(c, "overtime", first, first.AddMonths(1).AddDays(-1));
-		});
 		api.Post("AddPresGGRendTempo", AddRend);
 		api.Post("UpdatePresGGRendTempo", c =>
 		{
