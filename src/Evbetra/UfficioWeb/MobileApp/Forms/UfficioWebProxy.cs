@@ -81,7 +81,7 @@ namespace Evbetra.UfficioWeb.MobileApp.Forms
         private HttpClient CreateRestClient()
         {
             // The signed-in user's current token: a proxy held by a long-lived page outlives sign-ins.
-            _accessToken = Helpers.Resolver.Resolve<Evbetra.UfficioWeb.MobileApp.Forms.Services.SessionService>().GetCurrentUserInfo()?.AccessToken;
+            _accessToken = _userInfo?.AccessToken;
             return new HttpClient
             {
                 BaseAddress = new Uri(_apiUrl),
