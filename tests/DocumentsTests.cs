@@ -17,7 +17,7 @@ public class DocumentsTests : AppTest
 		Assert.DoesNotContain("Turni di reperibilità", Screen);
 
 		Assert.Contains("ALERT Presa visione obbligatoria", Tap("Nuovo regolamento"));
-		Do("cancel");
+		Do("ok");
 		var read = Store.First("noticeReads", r => r.Is("IDAvviso", 2) && r.Is("Username", "mario.rossi"));
 		Assert.True(read.Bool("PresaVisioneConfermata"));
 
@@ -38,8 +38,24 @@ public class DocumentsTests : AppTest
 
 		Do("back");
 		Tap("Nuovo regolamento");
-		Assert.Contains("== Avvisi ==", Do("ok"));
+		Assert.Contains("== Avvisi ==", Do("back"));
 		Assert.False(Store.First("noticeReads", r => r.Is("IDAvviso", 2)).Bool("PresaVisioneConfermata"));
+	}
+
+	[Fact]
+	public async Task NoticesAndDocumentsStayUsableWhileThePortalIsDown()
+	{
+		SignIn("mario.rossi", "Rossi2026!");
+		Menu("Avvisi");
+		await Portal.App.StopAsync();
+
+		var pulled = Do("pull");
+		var kept = Do("ok");
+		Menu("Documenti");
+		Type("(Cerca)", "regol");
+		Assert.DoesNotContain("ERROR", Screen);
+		Assert.Contains("ALERT ERR", pulled);
+		Assert.Contains("Chiusura aziendale", kept);
 	}
 
 	[Fact]

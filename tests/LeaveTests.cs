@@ -174,6 +174,10 @@ public class LeaveTests : AppTest
 		Do($"date {N("date") + 4} {DateTime.Today.AddDays(-3):yyyy-MM-dd}");
 		Type("Inserire eventuali note", "Terzo figlio");
 		Attach(PhoneFile("nascita.pdf", "nascita"));
+		Attach(PhoneFile("vuoto.pdf", ""));
+		Assert.Contains("ALERT Attenzione: Allegato vuoto", Tap("button Salva"));
+		Do("ok");
+		Do($"tap {N("button Rimuovi") + N("vuoto.pdf") - N("nascita.pdf")}");
 		Attach(PhoneFile("stato_famiglia.pdf", "famiglia"));
 		Tap("button Salva");
 
@@ -185,6 +189,18 @@ public class LeaveTests : AppTest
 		Assert.Equal(DateTime.Today.AddDays(-3), stored.Date("ActualRequestDate"));
 		var files = Store.Find("leaveAttachments", a => a.Is("LeaveOfAbsenceId", stored.Str("Id"))).Select(a => a.Str("FileName")).Order();
 		Assert.Equal(new[] { "nascita.pdf", "stato_famiglia.pdf" }, files);
+	}
+
+	[Fact]
+	public async Task LeavePagesReportAPortalThatIsDown()
+	{
+		SignIn("mario.rossi", "Rossi2026!");
+		Menu("Pratiche");
+		await Portal.App.StopAsync();
+
+		Assert.DoesNotContain("CRASH", Tap($"row {Day(-30)} - {Day(150)}"));
+		Do("back");
+		Assert.DoesNotContain("CRASH", Tap("toolbar NUOVA"));
 	}
 
 	[Fact]

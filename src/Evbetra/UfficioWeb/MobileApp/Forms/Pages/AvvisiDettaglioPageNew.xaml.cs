@@ -98,7 +98,7 @@ namespace Evbetra.UfficioWeb.MobileApp.Forms.Pages
         }
         /// <summary>
         /// This runs each time the page is shown, for example after returning from the file viewer,
-        /// so the read and confirmation steps run again.
+        /// so the read step runs again, and the confirmation step until it is confirmed.
         /// </summary>
         protected override async void OnAppearing()
         {
@@ -138,7 +138,7 @@ namespace Evbetra.UfficioWeb.MobileApp.Forms.Pages
                 {
                     try
                     {
-                        _avvisiService.LetturaAvviso(_item.Item.IDAvviso, user.Username);
+                        await _avvisiService.LetturaAvviso(_item.Item.IDAvviso, user.Username);
                     }
                     catch (Exception ex)
                     {
@@ -150,16 +150,17 @@ namespace Evbetra.UfficioWeb.MobileApp.Forms.Pages
 
                 if (_item.Item.PresaVisione == true && _item.Item.PresaVisioneConfermata != true)
                 {
-                    // DisplayAlert returns true for its accept button, which here is "No", so a
-                    // false result means the user tapped "Si".
-                    var needToConfirm = await DisplayAlert("Presa visione obbligatoria", "Confermi la presa visione di questo Avviso?", "No", "Si");
-                    // Tapping "Si" sends the confirmation; tapping "No" closes the page, so the
+                    // DisplayAlert returns true only for its accept button, "Si"; "No" and a dialog
+                    // dismissed with the back button both return false.
+                    var confirmed = await DisplayAlert("Presa visione obbligatoria", "Confermi la presa visione di questo Avviso?", "Si", "No");
+                    // Tapping "Si" sends the confirmation; otherwise the page closes, so the
                     // body cannot stay open unconfirmed.
-                    if (!needToConfirm)
+                    if (confirmed)
                     {
                         try
                         {
-                            _avvisiService.ConfermaAvvisoPresaVisione(_item.Item.IDAvviso, user.Username);
+                            await _avvisiService.ConfermaAvvisoPresaVisione(_item.Item.IDAvviso, user.Username);
+                            _item.Item.PresaVisioneConfermata = true;
                             // After a successful confirmation the page stays open; if the call
                             // throws, the error is only logged and the page also stays open.
                             return;

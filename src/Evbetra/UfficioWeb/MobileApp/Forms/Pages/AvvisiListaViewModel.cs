@@ -29,8 +29,8 @@ namespace Evbetra.UfficioWeb.MobileApp.Forms.Pages
         }
 
         /// <summary>
-        /// Returns true only when the remote call succeeded. On any exception the list is still
-        /// replaced, with an empty one, and false is returned.
+        /// Returns true when the remote call succeeded. Its exception is thrown on to the page, and
+        /// the list keeps the rows it had.
         /// </summary>
         public async Task<bool> RefreshRemoteOrLocalData()
         {
@@ -46,6 +46,7 @@ namespace Evbetra.UfficioWeb.MobileApp.Forms.Pages
             catch (Exception)
             {
                 isOnline = false;
+                throw;
             }
 
 

@@ -49,9 +49,10 @@ namespace Evbetra.UfficioWeb.MobileApp.Forms.Pages
             catch (Exception ex)
             {
                 retVal = false;
+                throw;
             }
-            // Sorting runs even after a failure, so a failed or null fetch still replaces the list
-            // with an empty one instead of keeping the old rows.
+            // A failure is thrown on to the page, which shows it, and the list keeps its rows; a
+            // null fetch replaces the list with an empty one.
             cedoOnServer = cedoOnServer.OrderByDescending(c => c.Anno).ThenByDescending(c => c.Mese).ToList();
 
             List<CedoForView> CedoListView = new List<CedoForView>();
@@ -87,6 +88,7 @@ namespace Evbetra.UfficioWeb.MobileApp.Forms.Pages
             catch (Exception ex)
             {
                 retVal = false;
+                throw;
             }
             // Certificates carry no month ordering, so entries of the same year keep the service's
             // relative order.

@@ -200,8 +200,6 @@ namespace Evbetra.UfficioWeb.MobileApp.Forms.Pages
                             // has already been sent just above.
                             this.NewLeaveOfAbsenceRequested?.Invoke(this, EventArgs.Empty);
                         }
-                        else
-                            MessagingCenter.Send<MvvmCloseDialog>(new MvvmCloseDialog(), MvvmCloseDialog.CloseDialog);
                     }
 
                     return;
@@ -483,9 +481,10 @@ namespace Evbetra.UfficioWeb.MobileApp.Forms.Pages
 
                 return new ObservableCollection<PresCauDto>(dataList);
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-                // Any failure, in either call, shows an empty reason list without a message.
+                // Any failure, in either call, shows an empty reason list and its message.
+                await LogExceptionAndShowToastAsync(ex, ex.Message);
                 return new ObservableCollection<PresCauDto>();
             }
         }

@@ -3,14 +3,14 @@ namespace Evbetra.UfficioWeb.MobileApp.Forms.Services
 {
 	public class AvvisiService : ServiceBase
 	{
-		public async void LetturaAvviso(long idAvviso, string username)
+		public async Task LetturaAvviso(long idAvviso, string username)
 		{
-			await UffWebProxy.PostAsync<LetturaAvviso>("LetturaAvviso", new LetturaAvviso(idAvviso, username), false);
+			await UffWebProxy.PostAsync<LetturaAvviso>("LetturaAvviso", new LetturaAvviso(idAvviso, username), true);
 		}
 
-		public async void ConfermaAvvisoPresaVisione(long idAvviso, string username)
+		public async Task ConfermaAvvisoPresaVisione(long idAvviso, string username)
 		{
-			await UffWebProxy.PostAsync<ConfermaAvvisoPresaVisione>("ConfermaAvvisoPresaVisione", new ConfermaAvvisoPresaVisione(idAvviso, username), false);
+			await UffWebProxy.PostAsync<ConfermaAvvisoPresaVisione>("ConfermaAvvisoPresaVisione", new ConfermaAvvisoPresaVisione(idAvviso, username), true);
 		}
 
 	}

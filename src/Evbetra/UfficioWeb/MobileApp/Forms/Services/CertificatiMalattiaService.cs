@@ -104,7 +104,7 @@ namespace Evbetra.UfficioWeb.MobileApp.Forms.Services
         {
             try
             {
-				if (await CheckCertificatiMalattiaMinimumVersionAsync("1.133.0"))
+				if (await UffWebProxy.CheckMinimumApiVersion("1.133.0"))
 				{
 					return await UffWebProxy.GetAsync<bool>("GetIllnessCertificateAttachmentRequiredSetting");
 				}

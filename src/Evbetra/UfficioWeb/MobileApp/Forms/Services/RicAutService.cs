@@ -58,13 +58,14 @@ namespace Evbetra.UfficioWeb.MobileApp.Forms.Services
 
         /// <summary>
         /// The call is made only when the server is at least 1.133.0. Older servers make it throw
-        /// with a localised message. A successful revocation does not clear the "RicAuth" cache.
+        /// with a localised message. A successful revocation clears the "RicAuth" cache.
         /// </summary>
         public async Task RequestRevocation(Guid idAuth)
         {
             if (await UffWebProxy.CheckMinimumApiVersion("1.133.0"))
             {
                 await UffWebProxy.PostAsync<Guid>("RequestRicAuthRevocation", idAuth, false);
+                InvalidateLocalData("RicAuth");
                 return;
             }
             else

@@ -37,9 +37,8 @@ namespace Evbetra.UfficioWeb.MobileApp.Forms.Pages.CertificatiMalattia
             StartMinimumDate = DateTime.Today.AddDays(-3);
             StartMaximumDate = DateTime.Today;
 
-            // Fire-and-forget: the constructor does not wait, so until the setting arrives
-            // IllnessCertificateAttachmentRequired stays false and a quick save skips the
-            // attachment check.
+            // Fire-and-forget: the constructor does not wait, so a save reads the setting again
+            // itself rather than skip the attachment check before it arrives.
             InitialLoadCmdAsync.Execute(null);
         }
 
@@ -78,6 +77,7 @@ namespace Evbetra.UfficioWeb.MobileApp.Forms.Pages.CertificatiMalattia
             if (CertificatoMalattia.ProtocolNo.GetValueOrDefault() == 0)
                 throw new Exception(string.Format(LangRes.RequiredAttribute, LangRes.Protocol));
 
+            IllnessCertificateAttachmentRequired = await _certificatiMalattiaService.GetIllnessCertificateAttachmentRequiredSetting();
             if (IllnessCertificateAttachmentRequired && !AttachmentList.Any())
                 throw new Exception(string.Format(LangRes.RequiredAttribute, LangRes.Attachment));
 

@@ -28,7 +28,7 @@ namespace Evbetra.UfficioWeb.MobileApp.Forms.Pages.Documenti
         private DipService _dipService;
         private DocumentiService _documentiService;
 
-        public List<DocumentiListItemModel> AllDocumentiList { get; set; }
+        public List<DocumentiListItemModel> AllDocumentiList { get; set; } = new List<DocumentiListItemModel>();
         public List<CatDocumentiListItemModel> AllCatDocumentiList { get; set; }
 
 
@@ -110,8 +110,8 @@ namespace Evbetra.UfficioWeb.MobileApp.Forms.Pages.Documenti
                 if (value)
                 {
                     ToolbarBtnTxt = LangRes.Cancel;
-                    // Search starts with every document shown; it copies AllDocumentiList, so it
-                    // needs the initial load to have set it.
+                    // Search starts with every document shown; it copies AllDocumentiList, which
+                    // stays empty until the initial load has set it.
                     FilteredDocumentiList = new ObservableCollection<DocumentiListItemModel>(AllDocumentiList);
                     LatestDocumentiRowHeight = new GridLength(0, GridUnitType.Star);
                     SearchRowHeight = new GridLength(100, GridUnitType.Star);

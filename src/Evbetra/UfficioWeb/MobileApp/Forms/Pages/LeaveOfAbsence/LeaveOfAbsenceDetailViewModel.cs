@@ -123,9 +123,9 @@ namespace Evbetra.UfficioWeb.MobileApp.Forms.Pages.LeaveOfAbsence
         /// <summary>
         /// The getter builds a new Command on each access, so each binding or call gets its own
         /// instance; the constructor runs it without awaiting, and the fields load after the
-        /// constructor returns.
+        /// constructor returns. A failure is logged and shown as a toast.
         /// </summary>
-        public Command RefreshCmd => new Command(async () =>
+        public Command RefreshCmd => new Command(async () => await RunAndHandleExceptionAsync(async () =>
         {
             var leaveOfAbsence = await _leaveOfAbsenceService.GetLeaveOfAbsenceByIdAsync(_leaveOfAbsenceId);
 
@@ -180,7 +180,7 @@ namespace Evbetra.UfficioWeb.MobileApp.Forms.Pages.LeaveOfAbsence
             // attachment section.
             IsAttachmentsVisible = CurrentLeaveOfAbsence.LeaveOfAbsenceAttachmentList.Any();
 
-        });
+        }, ""));
         /// <summary>
         /// The bound value is the attachment's Guid, used to fetch its content on demand rather
         /// than keeping file bytes in the list.

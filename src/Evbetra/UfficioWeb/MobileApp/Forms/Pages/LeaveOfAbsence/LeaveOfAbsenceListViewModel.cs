@@ -24,12 +24,10 @@ namespace Evbetra.UfficioWeb.MobileApp.Forms.Pages.LeaveOfAbsence
             _dipService = Resolver.Resolve<DipService>();
             LeaveOfAbsenceList = new ObservableCollection<LeaveOfAbsenceListItem>();
 
-            // The command body is async and only runs up to its first await here, so resetting the
-            // flag right after it does not wait for the load to finish. The finally block inside
-            // RefreshCmd clears IsLoadingData once loading is done.
+            // The command body is async and only runs up to its first await here; the finally
+            // block inside RefreshCmd clears IsLoadingData once loading is done.
             IsLoadingData = true;
             RefreshCmd.Execute(null);
-            IsLoadingData = false;
         }
 
         private ObservableCollection<LeaveOfAbsenceListItem> _leaveOfAbsenceList;

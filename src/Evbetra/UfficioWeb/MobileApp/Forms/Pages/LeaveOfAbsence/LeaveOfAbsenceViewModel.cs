@@ -48,6 +48,8 @@ namespace Evbetra.UfficioWeb.MobileApp.Forms.Pages.LeaveOfAbsence
     private DateTime? _actualRequestDate;
     private string _notes;
     private bool _isSaveEnabled;
+    private Guid? _storedLeaveOfAbsenceId;
+    private readonly HashSet<Guid> _storedAttachmentIds = new HashSet<Guid>();
 
     #endregion
     
@@ -96,9 +98,10 @@ namespace Evbetra.UfficioWeb.MobileApp.Forms.Pages.LeaveOfAbsence
         SetProperty(ref _leaveOfAbsenceType, value);
         IsInstructionsVisible = !string.IsNullOrEmpty(_leaveOfAbsenceType?.Instructions);
         IsAssistedFiscalCodeVisible = _leaveOfAbsenceType?.AssistedFiscalCodeRequired ?? false;
-        // A new type clears the fiscal code and resets the event date, so values entered for the
-        // previous type are not submitted.
+        // A new type clears the fiscal code and the partner days and resets the event date, so
+        // values entered for the previous type are not submitted.
         AssistedFiscalCode = string.Empty;
+        PartnerUsedDays = null;
         // PartnerUsedDaysInformation works as a level. At 0 the field is hidden, at any value
         // above 0 it is shown, and at 2 it is required, which is marked by the trailing asterisk
         // and enforced in SaveCmd.
@@ -194,11 +197,11 @@ namespace Evbetra.UfficioWeb.MobileApp.Forms.Pages.LeaveOfAbsence
 
     /// <summary>
     /// The property builds a new Command on every read. The constructor therefore runs its own
-    /// instance, and a binding gets a separate one.
+    /// instance, and a binding gets a separate one. A failure is logged and shown as a toast.
     /// </summary>
     public Command<Guid?> LoadCmd =>
       new Command<Guid?>(
-        async leaveOfAbsenceTypeId => {
+        async leaveOfAbsenceTypeId => await RunAndHandleExceptionAsync(async () => {
           var dipDto = await _dipService.GetDipInfo(User.IdDipWeb);
         
           var leaveOfAbsenceTypeLst = await _leaveOfAbsenceService.GetActiveLeaveOfAbsenceTypesByAziAsync(dipDto.IDAziWeb);
@@ -213,7 +216,7 @@ namespace Evbetra.UfficioWeb.MobileApp.Forms.Pages.LeaveOfAbsence
             LeaveOfAbsenceType = LeaveOfAbsenceTypeList.FirstOrDefault(x => x.Id == leaveOfAbsenceTypeId);
           }
           LeaveOfAbsenceTypeLoaded?.Invoke(this, EventArgs.Empty);
-        }
+        }, "")
       );
 
     /// <summary>
@@ -254,8 +257,8 @@ namespace Evbetra.UfficioWeb.MobileApp.Forms.Pages.LeaveOfAbsence
           }
 
           // The id is generated on the device so each attachment below can reference the request
-          // before the server returns anything.
-          var leaveOfAbsenceId = Guid.NewGuid();
+          // before the server returns anything. A save again after a failed attachment keeps it.
+          var leaveOfAbsenceId = _storedLeaveOfAbsenceId ?? Guid.NewGuid();
           var assistedFiscalCode = LeaveOfAbsenceType.AssistedFiscalCodeRequired ? AssistedFiscalCode.ToUpper() : string.Empty;
           DateTime? eventDate = null;
           if (LeaveOfAbsenceType.EventInformation)
@@ -272,14 +275,17 @@ namespace Evbetra.UfficioWeb.MobileApp.Forms.Pages.LeaveOfAbsence
             partnerUsedDaysNmb = usedDaysNmb;
           }
           
-          await _leaveOfAbsenceService.AddLeaveOfAbsenceByDipAsync(leaveOfAbsenceId, User.IdDipWeb, LeaveOfAbsenceType.Id, ValidityBegin, ValidityEnd, assistedFiscalCode,
-            partnerUsedDaysNmb, eventDate, ActualRequestDate, Notes);
+          if (_storedLeaveOfAbsenceId == null)
+            await _leaveOfAbsenceService.AddLeaveOfAbsenceByDipAsync(leaveOfAbsenceId, User.IdDipWeb, LeaveOfAbsenceType.Id, ValidityBegin, ValidityEnd, assistedFiscalCode,
+              partnerUsedDaysNmb, eventDate, ActualRequestDate, Notes);
+          _storedLeaveOfAbsenceId = leaveOfAbsenceId;
 
           // Attachments are sent one at a time, and only after the request exists. If one fails,
-          // the request is already stored, and a new save uses a new id.
-          foreach (var attachment in AttachmentList)
+          // the request is already stored, and a new save sends only the attachments not yet sent.
+          foreach (var attachment in AttachmentList.Where(a => !_storedAttachmentIds.Contains(a.Id)))
           {
             await _leaveOfAbsenceService.AddLeaveOfAbsenceAttachmentAsync(attachment.Id, leaveOfAbsenceId, attachment.FileName, attachment.FileContent);
+            _storedAttachmentIds.Add(attachment.Id);
           }
 
           IsLoadingData = false;
