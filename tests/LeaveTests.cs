@@ -198,9 +198,9 @@ public class LeaveTests : AppTest
 		Menu("Pratiche");
 		await Portal.App.StopAsync();
 
-		Assert.DoesNotContain("CRASH", Tap($"row {Day(-30)} - {Day(150)}"));
+		Assert.Contains("TOAST Si è verificato un errore", Tap($"row {Day(-30)} - {Day(150)}"));
 		Do("back");
-		Assert.DoesNotContain("CRASH", Tap("toolbar NUOVA"));
+		Assert.Contains("TOAST Si è verificato un errore", Tap("toolbar NUOVA"));
 	}
 
 	[Fact]

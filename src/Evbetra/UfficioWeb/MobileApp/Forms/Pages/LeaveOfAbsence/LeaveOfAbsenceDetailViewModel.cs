@@ -180,7 +180,7 @@ namespace Evbetra.UfficioWeb.MobileApp.Forms.Pages.LeaveOfAbsence
             // attachment section.
             IsAttachmentsVisible = CurrentLeaveOfAbsence.LeaveOfAbsenceAttachmentList.Any();
 
-        }, ""));
+        }, Resources.LangRes.AnErrorHasBeenOccurred));
         /// <summary>
         /// The bound value is the attachment's Guid, used to fetch its content on demand rather
         /// than keeping file bytes in the list.

@@ -216,7 +216,7 @@ namespace Evbetra.UfficioWeb.MobileApp.Forms.Pages.LeaveOfAbsence
             LeaveOfAbsenceType = LeaveOfAbsenceTypeList.FirstOrDefault(x => x.Id == leaveOfAbsenceTypeId);
           }
           LeaveOfAbsenceTypeLoaded?.Invoke(this, EventArgs.Empty);
-        }, "")
+        }, LangRes.AnErrorHasBeenOccurred)
       );
 
     /// <summary>
