@@ -1,3 +1,5 @@
+using Evbetra.UfficioWeb.MobileApp.Forms.Helpers;
+using Evbetra.UfficioWeb.MobileApp.Forms.Services;
 using PortalStandIn;
 using Xunit;
 
@@ -224,6 +226,12 @@ public class DocumentsTests : AppTest
 		Assert.Contains("Turno mattino", Screen);
 		Assert.DoesNotContain("Turno di ieri", Screen);
 		Assert.DoesNotContain("Turno di primavera", Screen);
+		// A load that fails leaves the item to try again.
+		var settings = Resolver.Resolve<SettingsService>();
+		var portal = settings.GetWebApiUrl();
+		settings.SetWebApiUrl("http://127.0.0.1:1");
+		Tap("CARICA ALTRI ELEMENTI");
+		settings.SetWebApiUrl(portal);
 		Tap("CARICA ALTRI ELEMENTI");
 		Assert.Contains("Turno di primavera", Screen);
 	}

@@ -46,6 +46,10 @@ namespace Evbetra.UfficioWeb.MobileApp.Forms.Pages.GTR
         {
             await RunAndHandleExceptionAsync(async () =>
             {
+                // Fetched before the navigation item is dropped: if this call throws, or answers
+                // nothing (ToList throws then), the item stays for a retry and LastDateTo keeps
+                // its old value.
+                var list = (await _gtrService.GetGTRPianoServizioGGByDipAsync(User.IdDipWeb, dateFrom, dateTo)).ToList();
                 // Drops the trailing navigation item before appending, so after each load exactly
                 // one sits at the end.
                 if (GTRPianoServizioGGList.ToList().Any())
@@ -56,9 +60,6 @@ namespace Evbetra.UfficioWeb.MobileApp.Forms.Pages.GTR
                         GTRPianoServizioGGList.Remove(toDel);
                     }
                 }
-                // If this call throws, the navigation item is already gone and LastDateTo keeps
-                // its old value.
-                var list = await _gtrService.GetGTRPianoServizioGGByDipAsync(User.IdDipWeb, dateFrom, dateTo);
                 foreach (var item in list)
                 {
                     GTRPianoServizioGGList.Add(new GTRPianoServizioGGModel(
