@@ -1,4 +1,5 @@
 using System.Text.Json.Nodes;
+using Evbetra.UfficioWeb.MobileApp.Forms.Pages.Calendar;
 using PortalStandIn;
 using Xunit;
 
@@ -239,6 +240,18 @@ public class RequestsTests : AppTest
 		Assert.Contains(first.AddMonths(2).AddDays(-1).ToString("dd/MM/yyyy"), Screen);
 		Assert.Contains(Day(0), Tap("button Questa settimana"));
 		Assert.DoesNotContain("Questa settimana", Screen);
+
+		// A second tap on an arrow while the first week still loads.
+		Phone.Main.Invoke(() =>
+		{
+			var week = (CalendarViewModel)Stubs.Phone.Display.Shown(Phone.App.MainPage).OfType<CalendarPage>().Single().BindingContext;
+			week.LoadFollowingWeekAsyncCmd.Execute(null);
+			week.LoadFollowingWeekAsyncCmd.Execute(null);
+			return 0;
+		});
+		Assert.DoesNotContain("CRASH", Do("show"));
+		Assert.Equal(7, Screen.Split('\n').Count(l => l.Contains("row ") && l.Contains("ore previste")));
+		Assert.Contains(Day(7), Screen);
 	}
 
 	[Fact]

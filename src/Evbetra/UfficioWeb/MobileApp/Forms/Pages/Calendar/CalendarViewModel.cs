@@ -153,12 +153,12 @@ namespace Evbetra.UfficioWeb.MobileApp.Forms.Pages.Calendar
 
         async Task LoadWeekDataAsync(DateTime dateFrom)
         {
-            // The list is emptied before the awaited load, so the view stays blank while data
-            // arrives. The previous and next week commands read the first shown day, so they need
-            // at least one day in the list.
-            CalendarDays.Clear();
+            // The list is emptied only once the awaited load is in, and refilled at once: the
+            // previous and next week commands read the first shown day, so a tap during a load
+            // still finds one, and loads that overlap do not add their days twice.
             var dateTo = dateFrom.AddDays(6);
             await LoadDataAsync(dateFrom, dateTo);
+            CalendarDays.Clear();
             while (dateFrom <= dateTo)
             {
                 CalendarDays.Add(GetCalendarDay(dateFrom));
