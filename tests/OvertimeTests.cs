@@ -145,6 +145,8 @@ public class OvertimeTests : AppTest
 	{
 		var id = Guid.NewGuid().ToString();
 		Store.Add("taskDays", new JsonObject { ["IDTaskGGDip"] = id, ["IDDipWeb"] = 1, ["GGData"] = J.Iso(Today), ["IDAziWeb"] = 1, ["IDTipoAtt"] = 11, ["MinProg"] = 0, ["MinCons"] = 150, ["MinStr"] = 0, ["Note"] = "Analisi requisiti" });
+		// A portal older than the activity values answers none; the day's actions still load.
+		Store.Settings["ApiVersion"] = "1.144.0";
 		Agenda("Rendicontazione Attività");
 		Assert.Contains("row Sviluppo software > Analisi / C2:30h / Analisi requisiti", Screen);
 		Assert.Contains("row Intervento presso cliente / 2:00 h", Screen);

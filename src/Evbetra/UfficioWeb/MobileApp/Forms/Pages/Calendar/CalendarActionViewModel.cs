@@ -134,11 +134,14 @@ namespace Evbetra.UfficioWeb.MobileApp.Forms.Pages.Calendar
                                     }
                                 }
                                 // Open rows are added after the unused definitions, so they appear
-                                // at the end of TaskDipList.
+                                // at the end of TaskDipList. As above, a row without values is left out.
                                 foreach (var t in taskGGDipProgList)
                                 {
                                     var tvList = await _taskService.GetTaskValuesByTaskAsync(t.IDTask.Value);
-                                    TaskDipList.Add(new TaskDipModel(t, tvList.ToList()));
+                                    if (tvList != null)
+                                    {
+                                        TaskDipList.Add(new TaskDipModel(t, tvList.ToList()));
+                                    }
                                 }
                             }
                             // If the day rows could not be fetched, TaskDipList stays empty and
