@@ -202,11 +202,13 @@ public class ClockInTests : AppTest, IDisposable
 	[Fact]
 	public void WorkPlaceClockInAtANearbyTerminal()
 	{
+		// A terminal with a latitude only has no position, and is left out without an error.
+		Store.Add("terminals", new JsonObject { ["IDTerm"] = 4, ["IDAziWeb"] = 1, ["Descriz"] = "Cantiere", ["Latitude"] = 45.4643 });
 		Mario();
 		Do($"pick {N("Seleziona una Causale")} Servizio esterno");
 		Type("Inserisci eventuali annotazioni", "in sede");
 
-		Tap("button ENTRATA");
+		Assert.DoesNotContain("TOAST", Tap("button ENTRATA"));
 		Assert.Contains("row Sede Milano - Ingresso / 13 m", Screen);
 		Assert.DoesNotContain("Filiale Roma", Screen);
 		Tap("row Sede Milano - Ingresso");

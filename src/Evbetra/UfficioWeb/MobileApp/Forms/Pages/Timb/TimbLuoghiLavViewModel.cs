@@ -106,7 +106,7 @@ namespace Evbetra.UfficioWeb.MobileApp.Forms.Pages.Timb
             var dipData = await _dipService.GetDipInfo(User.IdDipWeb);
             // Without employee data the lookup falls back to company id 0.
             var presTermList = await _timbService.GetPresTermByAzi(dipData?.IDAziWeb ?? 0);
-            GeolocalizedPresTermList = presTermList.Where(x => x.Latitude.HasValue || x.Longitude.HasValue).ToList();
+            GeolocalizedPresTermList = presTermList.Where(x => x.Latitude.HasValue && x.Longitude.HasValue).ToList();
         }
 
         private Command RefreshTimbListCmd => new Command(async () =>
@@ -326,9 +326,8 @@ namespace Evbetra.UfficioWeb.MobileApp.Forms.Pages.Timb
                     }
                     foreach (var presTerm in GeolocalizedPresTermList)
                     {
-                        // Only terminals with a position are kept, yet both Latitude and Longitude
-                        // are read with .Value here; a terminal with just one of them throws, and
-                        // the catch then returns an empty list.
+                        // Only terminals with both Latitude and Longitude are kept, so both can be
+                        // read with .Value here.
                         var distanzaInKm = Location.CalculateDistance(location, (double)presTerm.Latitude.Value, (double)presTerm.Longitude.Value, DistanceUnits.Kilometers);
                         if (distanzaInKm <= PresTermLuoghiLavKmMaxDistance)
                         {
