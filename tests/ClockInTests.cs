@@ -6,6 +6,7 @@ using Evbetra.UfficioWeb.MobileApp.Forms.Helpers;
 using Evbetra.UfficioWeb.MobileApp.Forms.Model;
 using Evbetra.UfficioWeb.MobileApp.Forms.Pages;
 using Evbetra.UfficioWeb.MobileApp.Forms.Services;
+using Evbetra.Xamarin.Nfc;
 using PortalStandIn;
 using UfficioWebMobileApp.ClientServerShared;
 using Xamarin.Essentials;
@@ -111,16 +112,37 @@ public class ClockInTests : AppTest, IDisposable
 	public void NfcTagClockInSendsItsCodeAndNotes()
 	{
 		Laura();
+		Tap("button ENTRATA");
 		Tap("(icon MIglass)");
 
 		Do("nfc TC;T001|TD;Ingresso principale");
 		Assert.Contains("Tag INGRESSO PRINCIPALE rilevato correttamente", Screen);
 		Type("(Annotazioni)", "badge");
-		Tap("button Entra");
+		// Seen within the app's 10 s: the entry, after one by button, locks the entry button too.
+		Phone.WaitLimit = TimeSpan.FromSeconds(3);
+		Assert.Contains("button ENTRATA (disabled)", Tap("button Entra"));
+		Phone.WaitLimit = TimeSpan.FromSeconds(40);
+		Do("show");
 
-		var timb = Assert.Single(Timbs(2));
+		var timb = Timbs(2).Last();
 		Assert.Equal(("E", "T001", "badge"), (timb.Str("Verso"), timb.Str("Tag"), timb.Str("Annotazioni")));
 		Assert.Contains("== Timbrature ==", Screen);
+
+		// A double tap on Esci sends one exit, and the closed page no longer hears the reader.
+		Tap("(icon MIglass)");
+		Do("nfc TC;T001");
+		var page = Phone.Main.Invoke(() =>
+		{
+			var nfc = Stubs.Phone.Display.Shown(Phone.App.MainPage).OfType<NfcTimb>().Single();
+			var esci = (Xamarin.Forms.Button)nfc.FindByName("ButtonEsci");
+			esci.SendClicked();
+			esci.SendClicked();
+			return nfc;
+		});
+		Do("show");
+		Assert.Single(Timbs(2), t => t.Is("Verso", "U"));
+		var listeners = (Delegate)typeof(NfcReader).GetField("TagDetected", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(NfcReader.Current);
+		Assert.DoesNotContain(listeners?.GetInvocationList() ?? [], d => d.Target == page);
 	}
 
 	[Fact]

@@ -46,9 +46,6 @@ namespace Evbetra.UfficioWeb.MobileApp.Forms.Pages
             // tell OnDisappearing whether to stop.
             isReading = false;
 
-            // la retrochiamata Current_TagDetected  notificherà quando al lettore NFC viene rilevato un tag 
-            NfcReader.Current.TagDetected += Current_TagDetected;
-
             // click del pulsante entrata
             ButtonEntra.Clicked += async delegate
             {
@@ -80,6 +77,8 @@ namespace Evbetra.UfficioWeb.MobileApp.Forms.Pages
                     // alone still passes for it; the timeout check above guards it.
                     if (model.NfcData != null)
                     {
+                        // Disabled first, so a double tap cannot send the exit twice.
+                        ButtonEsci.IsEnabled = false;
                         // viene memorizzato il tipo di timbratura in uscita e l'evento di Timb viene generato
                         model.Verso = 2;
                         model.Annotazioni = Annotazioni.Text;
@@ -146,6 +145,11 @@ namespace Evbetra.UfficioWeb.MobileApp.Forms.Pages
         {
             base.OnAppearing();
 
+            // la retrochiamata Current_TagDetected  notificherà quando al lettore NFC viene rilevato un tag 
+            // Only while the page is shown: OnDisappearing unsubscribes, so the singleton reader
+            // keeps no closed page alive.
+            NfcReader.Current.TagDetected += Current_TagDetected;
+
             // all'avvio della pagina, se non è ancora stato rilevato un tag, avvia la lettura NFC
             if (!tagDetected)
             {
@@ -182,6 +186,7 @@ namespace Evbetra.UfficioWeb.MobileApp.Forms.Pages
 
         protected override void OnDisappearing()
         {
+            NfcReader.Current.TagDetected -= Current_TagDetected;
             // Only Android is stopped here; on iOS the reader is stopped once a tag has been read.
             if (isReading && (Device.RuntimePlatform == Device.Android))
             {

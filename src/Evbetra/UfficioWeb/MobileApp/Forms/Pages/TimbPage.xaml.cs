@@ -66,18 +66,19 @@ namespace Evbetra.UfficioWeb.MobileApp.Forms.Pages
             ButtonEntra.Clicked += async (sender, e) =>
             {
                 // The button is disabled while the clock-in runs so a double tap cannot send two
-                // records; it is re-enabled on both success and error.
-                ButtonEntra.IsEnabled = false;
+                // records; it is re-enabled on both success and error. This goes through the view
+                // model's flag: setting IsEnabled by hand would drop the button's binding to it.
+                _timbViewModel.ButtonDisabledEntrata = true;
                 try
                 {
                     await this.timbra(true);
-                    ButtonEntra.IsEnabled = true;
+                    _timbViewModel.ButtonDisabledEntrata = false;
                 }
                 catch (Exception ex)
                 {
                     Log.Error(ex, "Errore durante tentativo di inserimento Timbratura di entrata");
                     await this.DisplayToastAsync(ex.Message, 3000);
-                    ButtonEntra.IsEnabled = true;
+                    _timbViewModel.ButtonDisabledEntrata = false;
                 }
             };
 
