@@ -162,7 +162,7 @@ namespace Evbetra.UfficioWeb.MobileApp.Forms.Pages.Settings
                 return;
             }
             _settingsService.SetWebApiUrl(portalServiceUrl);
-            Task.Run(() => this.DisplayToastAsync("Indirizzo portale valido", 1500));
+            Device.BeginInvokeOnMainThread(async () => await Application.Current.MainPage.DisplayToastAsync("Indirizzo portale valido", 1500));
             await Navigation.PopModalAsync();
         }
 
