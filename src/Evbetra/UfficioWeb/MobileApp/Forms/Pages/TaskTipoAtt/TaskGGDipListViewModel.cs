@@ -261,7 +261,7 @@ namespace Evbetra.UfficioWeb.MobileApp.Forms.Pages.TaskTipoAtt
                 // Reports with planned minutes and nothing consumed are offered as planned
                 // activities too. One that has only extraordinary minutes also appears among the
                 // reports above.
-                foreach(TaskGGDipDto taskGGDip in taskGGDipData.Where(x => x.MinProg > 0 && x.MinCons == 0).ToList())
+                foreach(TaskGGDipDto taskGGDip in (taskGGDipData ?? Enumerable.Empty<TaskGGDipDto>()).Where(x => x.MinProg > 0 && x.MinCons == 0).ToList())
                 {
                     TaskDipList.Add(new TaskDipModel()
                     {

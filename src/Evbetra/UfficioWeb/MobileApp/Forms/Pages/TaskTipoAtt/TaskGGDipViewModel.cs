@@ -679,9 +679,9 @@ namespace Evbetra.UfficioWeb.MobileApp.Forms.Pages.TaskTipoAtt
                 {
                     var value = await Application.Current.MainPage.DisplayPromptAsync(tipoAttTemplate.TipoAttInfoDescriz, LangRes.Insert + " " + LangRes.A.ToLower() + $" {LangRes.Value}".ToLower() + ":",
                                     LangRes.Ok, LangRes.Cancel, LangRes.Value, maxLength: 255, keyboard: null, initialValue: "");
-                    tipoAttTemplate.Value = value;
-                    // Same refresh as after a selection. A cancelled prompt stores its null result
-                    // as the value.
+                    tipoAttTemplate.Value = value ?? tipoAttTemplate.Value;
+                    // Same refresh as after a selection. A cancelled prompt answers null, which
+                    // keeps the value there was.
                     TipoAttTemplateList = new ObservableCollection<TipoAttTemplateModel>(TipoAttTemplateList);
                 });
             }
