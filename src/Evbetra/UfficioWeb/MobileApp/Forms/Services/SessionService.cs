@@ -77,7 +77,7 @@ namespace Evbetra.UfficioWeb.MobileApp.Forms.Services
         /// </summary>
         public void ClearUserInfoAndCastRetDifAndNotifyUserInfoDeleted(string messaggioPerUtenteOpzionale)
         {
-            var userInfo = _userInfoCache;
+            var userInfo = GetCurrentUserInfo();
             _userInfoCache = null;
             db.PurgeAllDatabase();
             notifyUserInfoDeleted(messaggioPerUtenteOpzionale, userInfo);
