@@ -34,7 +34,7 @@ namespace UfficioWebMobileApp.ClientServerShared
         public override string ToString()
         {
             // This includes the access token in plain text, so the output must not reach logs.
-            return "AuthToken: " + AccessToken + " Data: " + Data.ToString();
+            return "AuthToken: " + AccessToken + " Data: " + Data?.ToString();
         }
 
     }
