@@ -80,6 +80,10 @@ namespace Evbetra.UfficioWeb.MobileApp.Forms.Pages
             }
         }
 
+        void OnBeaconListChanged(object s, BeaconListChangedArgs e) { Data = e.Data; OnListChanged(); }
+
+        void OnBeaconDataClearing(object s, EventArgs e) { Data.Clear(); OnListChanged(); }
+
         async void OnDismissButtonClicked(object sender, EventArgs args)
         {
             await Navigation.PopModalAsync();
@@ -91,9 +95,9 @@ namespace Evbetra.UfficioWeb.MobileApp.Forms.Pages
             base.OnAppearing();
 
             beaconService = Helpers.Resolver.Resolve<IAltBeaconService>();
-            // New handlers are added on every appearance and never removed.
-            beaconService.ListChanged += (s, e) => { Data = e.Data; OnListChanged(); };
-            beaconService.DataClearing += (s, e) => { Data.Clear(); OnListChanged(); };
+            // Added on every appearance and removed on every disappearance.
+            beaconService.ListChanged += OnBeaconListChanged;
+            beaconService.DataClearing += OnBeaconDataClearing;
             beaconService.InitializeService();
             
         }
@@ -101,6 +105,8 @@ namespace Evbetra.UfficioWeb.MobileApp.Forms.Pages
         protected override void OnDisappearing()
         {
             base.OnDisappearing();
+            beaconService.ListChanged -= OnBeaconListChanged;
+            beaconService.DataClearing -= OnBeaconDataClearing;
             // Ranging, then monitoring, then the service itself are stopped when the page goes
             // away.
             beaconService.StopRanging();
