@@ -66,6 +66,7 @@ namespace Evbetra.UfficioWeb.MobileApp.Forms.Pages
             catch (Exception ex)
             {
                 Console.WriteLine(ex.Message);
+                AlertMessage(ex.Message);
                 return null;
             }
         }

@@ -177,8 +177,9 @@ namespace Evbetra.UfficioWeb.MobileApp.Forms.Pages
             catch (Exception ex)
             {
                 // On a failed load the picker gets an empty list rather than a stale or null one,
-                // and no error is shown.
+                // and the error is shown.
                 PresCauList = new ObservableCollection<PresCauModel>();
+                AlertMessage(ex.Message);
             }
         }
 
