@@ -49,6 +49,11 @@ namespace Evbetra.UfficioWeb.MobileApp.Forms.Pages.Act
         {
             await RunAndHandleExceptionAsync(async () =>
             {
+                // Whole months are fetched, as they are shown: the next load starts before the
+                // oldest month, so its first days would otherwise never be asked for. Fetched before
+                // the load-more item is removed, so a failed fetch (or no answer, which ToList turns
+                // into a failure) leaves it for a retry.
+                var actsDto = (await _actService.GetActByDipAsync(User.IdDipWeb, new DateTime(dateFrom.Year, dateFrom.Month, 1), new DateTime(dateTo.Year, dateTo.Month, 1).AddMonths(1).AddDays(-1))).ToList();
                 var newActList = ActGroupList.ToList();
                 if (newActList.Any())
                 {
@@ -61,9 +66,6 @@ namespace Evbetra.UfficioWeb.MobileApp.Forms.Pages.Act
                         lastGroup.Remove(lastItem);
                     }                    
                 }
-                // Whole months are fetched, as they are shown: the next load starts before the
-                // oldest month, so its first days would otherwise never be asked for.
-                var actsDto = await _actService.GetActByDipAsync(User.IdDipWeb, new DateTime(dateFrom.Year, dateFrom.Month, 1), new DateTime(dateTo.Year, dateTo.Month, 1).AddMonths(1).AddDays(-1));
                 // Whole-month difference that ignores the day, e.g. month 2 of year Y-1 to month 3
                 // of year Y gives 1 + 12 = 13.
                 var monthDiff = (dateTo.Month - dateFrom.Month) + 12 * (dateTo.Year - dateFrom.Year);
