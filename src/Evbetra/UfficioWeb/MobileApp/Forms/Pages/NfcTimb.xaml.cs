@@ -180,6 +180,7 @@ namespace Evbetra.UfficioWeb.MobileApp.Forms.Pages
                 catch (Exception ex)
                 {
                     Log.Error(ex, "Errore inizializzazione lettura NFC");
+                    StatusNfc.Text = "Impossibile avviare la lettura NFC: " + ex.Message;
                 }
             }
         }
