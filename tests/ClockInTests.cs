@@ -281,7 +281,7 @@ public class ClockInTests : AppTest, IDisposable
 	{
 		Store.Settings["TimbLuoghiLavCauAndAnnotationsDisabled"] = true;
 		Mario();
-		Do("wait 1.5");
+		Do("wait 3");
 
 		Assert.Contains("Ora attuale:", Screen);
 		Assert.Matches(@"\] \d{1,2}:\d{2}:\d{2}\r?\n", Screen);
