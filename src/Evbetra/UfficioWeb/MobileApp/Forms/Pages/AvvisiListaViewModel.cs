@@ -45,7 +45,6 @@ namespace Evbetra.UfficioWeb.MobileApp.Forms.Pages
             }
             catch (Exception)
             {
-                isOnline = false;
                 throw;
             }
 

@@ -48,7 +48,6 @@ namespace Evbetra.UfficioWeb.MobileApp.Forms.Pages
             }
             catch (Exception ex)
             {
-                retVal = false;
                 throw;
             }
             // A failure is thrown on to the page, which shows it, and the list keeps its rows; a
@@ -87,7 +86,6 @@ namespace Evbetra.UfficioWeb.MobileApp.Forms.Pages
             }
             catch (Exception ex)
             {
-                retVal = false;
                 throw;
             }
             // Certificates carry no month ordering, so entries of the same year keep the service's
