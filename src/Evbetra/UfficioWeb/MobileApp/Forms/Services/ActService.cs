@@ -55,7 +55,7 @@ namespace Evbetra.UfficioWeb.MobileApp.Forms.Services
 
         public async Task DeleteActAsync(Guid idAct)
         {
-            _ = await UffWebProxy.DeleteAsync($"{"DeleteAct"}/{idAct}", true);
+            _ = await UffWebProxy.DeleteAsync($"DeleteAct/{idAct}", true);
         }
 
         public async Task<FileContentDto> GetFileContentByDocumentIdAsync(Guid documentId)
@@ -69,8 +69,8 @@ namespace Evbetra.UfficioWeb.MobileApp.Forms.Services
         }
         public async Task<string> GetActPageRelativeUrlAsync()
         {
-            var isThere114 = await UffWebProxy.CheckMinimumApiVersion("1.140.0", "");
-            if (isThere114) return "Act/ActMobile";
+            var isThere1140 = await UffWebProxy.CheckMinimumApiVersion("1.140.0", "");
+            if (isThere1140) return "Act/ActMobile";
             else return "dipendente/ActNewTest.aspx";
         }
         

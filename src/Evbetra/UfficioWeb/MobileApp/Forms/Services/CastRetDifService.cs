@@ -23,8 +23,8 @@ namespace Evbetra.UfficioWeb.MobileApp.Forms.Services
 
         public async Task<string> GetContatoriPageRelativeUrlAsync(bool accumulatoriActive)
         {
-            var isThere114 = await UffWebProxy.CheckMinimumApiVersion("1.140.0", "");
-            if (isThere114)
+            var isThere1140 = await UffWebProxy.CheckMinimumApiVersion("1.140.0", "");
+            if (isThere1140)
             {
                 if (accumulatoriActive)
                     return "AccumuliGridsMobile";

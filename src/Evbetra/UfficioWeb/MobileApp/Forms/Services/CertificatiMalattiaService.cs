@@ -97,7 +97,7 @@ namespace Evbetra.UfficioWeb.MobileApp.Forms.Services
 		/// </summary>
 		public async Task DeleteCertificatoMalattia(Guid id)
 		{
-			_ = await UffWebProxy.DeleteAsync($"{"DeleteCertificatoMalattia"}/{id}", true);
+			_ = await UffWebProxy.DeleteAsync($"DeleteCertificatoMalattia/{id}", true);
 		}
 
         public async Task<bool> GetIllnessCertificateAttachmentRequiredSetting()

@@ -25,36 +25,36 @@ namespace Evbetra.UfficioWeb.MobileApp.Forms.Services
             var c = new GetPresCartWebGGByDip(idDipWeb, dtFrom, dtTo);
             var ric = await UffWebProxy.GetAsync<GetPresCartWebGGByDip, IEnumerable<PresCartWebGGDto>>("GetPresCartWebGGByDip", c);
 
-            var sc = new GetPresGGRendTempoStrByDip()
+            var strCommand = new GetPresGGRendTempoStrByDip()
             {
                 IDDipWeb = idDipWeb,
                 DtFrom = dtFrom,
                 DtTo = dtTo
             };
 
-            var rend = await UffWebProxy.GetAsync<GetPresGGRendTempoStrByDip, IEnumerable<PresGGRendTempoDto>>("GetPresGGRendTempoStrByDip", sc);
+            var strReports = await UffWebProxy.GetAsync<GetPresGGRendTempoStrByDip, IEnumerable<PresGGRendTempoDto>>("GetPresGGRendTempoStrByDip", strCommand);
             // Materialised with ToList so the MinutiRend values set below stay on the objects that
             // are returned.
-            var dt = ric.Select(r => StrWeekDayModel.CreateFromDto(r)).ToList();
+            var days = ric.Select(r => StrWeekDayModel.CreateFromDto(r)).ToList();
 
-            var sc2 = new GetPresGGRendTempoIndByDip()
+            var indCommand = new GetPresGGRendTempoIndByDip()
             {
                 IDDipWeb = idDipWeb,
                 DtFrom = dtFrom,
                 DtTo = dtTo
             };
 
-            var rend2 = await UffWebProxy.GetAsync<GetPresGGRendTempoIndByDip, IEnumerable<PresGGRendTempoDto>>("GetPresGGRendTempoIndByDip", sc2);
-            foreach (var it in dt)
+            var indReports = await UffWebProxy.GetAsync<GetPresGGRendTempoIndByDip, IEnumerable<PresGGRendTempoDto>>("GetPresGGRendTempoIndByDip", indCommand);
+            foreach (var it in days)
             {
                 // Dates are compared by Date only, so time parts never split a day. Null minutes
                 // count as zero; a day with no reports gets 0. The sum is cast to short, so a
                 // total above 32767 minutes wraps to a negative value without an error.
-                it.MinutiRend = (short)rend.Where(r => r.PresGGData.Date == it.DateKey.Date).Sum(arg => arg.Minuti.GetValueOrDefault());
-                it.IndCau = string.Join(", ", rend2.Where(r => r.PresGGData.Date == it.DateKey.Date).Select(r => r.PresCauDescriz));
+                it.MinutiRend = (short)strReports.Where(r => r.PresGGData.Date == it.DateKey.Date).Sum(arg => arg.Minuti.GetValueOrDefault());
+                it.IndCau = string.Join(", ", indReports.Where(r => r.PresGGData.Date == it.DateKey.Date).Select(r => r.PresCauDescriz));
             }
 
-            return dt;
+            return days;
         }
 
         /// <summary>

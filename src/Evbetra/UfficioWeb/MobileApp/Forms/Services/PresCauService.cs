@@ -17,37 +17,31 @@ namespace Evbetra.UfficioWeb.MobileApp.Forms.Services
         /// </summary>
         public async Task<IEnumerable<PresCauDto>> GetAllPerCau()
         {
-            var cougations = await TryGetData<PresCauDto>(async () =>
+            return await TryGetData<PresCauDto>(async () =>
             {
                 // Throws if no user is stored, because GetCurrentUserInfo can return null.
                 var c = new GetRicAuthPresCauForDip(SessionService.GetCurrentUserInfo().IdDipWeb);
-                var tt= await UffWebProxy.GetAsync<GetRicAuthPresCauForDip, IEnumerable<PresCauDto>>("GetRicAuthPresCauForDip", c);
+                var causes= await UffWebProxy.GetAsync<GetRicAuthPresCauForDip, IEnumerable<PresCauDto>>("GetRicAuthPresCauForDip", c);
 
-                return tt.Where(r => r.TipoTrasf == 0 && r.TipoCau != "XAUT").ToList();
+                return causes.Where(r => r.TipoTrasf == 0 && r.TipoCau != "XAUT").ToList();
             }, "PresCau");
-
-            return cougations;
         }
 
         public async Task<IEnumerable<PresCauDto>> GetStrPerCau(){
-            var cougations = await TryGetData<PresCauDto>(async () =>
+            return await TryGetData<PresCauDto>(async () =>
             {
                 var c = new GetRendTempoStrPresCauByDip( SessionService.GetCurrentUserInfo().IdDipWeb);
                 return await UffWebProxy.GetAsync<GetRendTempoStrPresCauByDip, IEnumerable<PresCauDto>>("GetRendTempoStrPresCauByDip", c);
             },"PresStrCau");
-
-            return cougations;
         }
 
         public async Task<IEnumerable<PresCauDto>> GetIndPerCau()
         {
-            var cougations = await TryGetData<PresCauDto>(async () =>
+            return await TryGetData<PresCauDto>(async () =>
             {
                 var c = new GetRendTempoIndPresCauByDip(SessionService.GetCurrentUserInfo().IdDipWeb);
                 return await UffWebProxy.GetAsync<GetRendTempoIndPresCauByDip, IEnumerable<PresCauDto>>("GetRendTempoIndPresCauByDip", c);
             },"PresIndCau");
-
-            return cougations;
         }
 
         /// <summary>
@@ -56,7 +50,7 @@ namespace Evbetra.UfficioWeb.MobileApp.Forms.Services
         /// </summary>
         public async Task<IEnumerable<PresCauDto>> GetStrAndIndPerCau()
         {
-            var cougations = await TryGetData<PresCauDto>(async () =>
+            return await TryGetData<PresCauDto>(async () =>
             {
                 var userInfo=SessionService.GetCurrentUserInfo();
                 var str = new GetRendTempoStrPresCauByDip(userInfo.IdDipWeb);
@@ -69,8 +63,6 @@ namespace Evbetra.UfficioWeb.MobileApp.Forms.Services
                 // is kept once only if that equality matches it.
                 return caustr.Union<PresCauDto>(causind);
             }, "PresStrIndCau");
-
-            return cougations;
         }
 
     }

@@ -23,23 +23,20 @@ namespace Evbetra.UfficioWeb.MobileApp.Forms.Services
         {
             if (forced)
             {
-                var c4 = new GetDipRicAuth(idDipWeb, DateTime.Now.AddMonths(-3), DateTime.Now.AddMonths(12));
-                var ret4 = await UffWebProxy.GetAsync<GetDipRicAuth, IEnumerable<PresRicAuthDto>>("GetDipRicAuth", c4);
-                return ret4;
+                var c = new GetDipRicAuth(idDipWeb, DateTime.Now.AddMonths(-3), DateTime.Now.AddMonths(12));
+                return await UffWebProxy.GetAsync<GetDipRicAuth, IEnumerable<PresRicAuthDto>>("GetDipRicAuth", c);
             }
-            var data = await TryGetData<PresRicAuthDto>(async () =>
+            return await TryGetData<PresRicAuthDto>(async () =>
             {
                 var c = new GetDipRicAuth(idDipWeb, DateTime.Now.AddMonths(-3), DateTime.Now.AddMonths(12));
-                var ret = await UffWebProxy.GetAsync<GetDipRicAuth, IEnumerable<PresRicAuthDto>>("GetDipRicAuth", c);
-                return ret;
+                return await UffWebProxy.GetAsync<GetDipRicAuth, IEnumerable<PresRicAuthDto>>("GetDipRicAuth", c);
             }, "RicAuth");
-            return data;
         }
         public async Task NewRicAut(DateTime DtFrom, DateTime DtTo, TimeSpan TimeFrom, TimeSpan TimeTo, short TipoPeriodo, String IDPresCau, String Note, Guid? leaveOfAbsenceId)
         {
             var userInfo = SessionService.GetCurrentUserInfo();
             // Times are sent as minutes since midnight, so 08:30 becomes 510.
-            var c = new ForwardRicAuthByDip(Guid.NewGuid(), userInfo.IdDipWeb, DtFrom, DtTo, (short?)TimeFrom.TotalMinutesShort(), (short?)TimeTo.TotalMinutesShort(), (short?)0, TipoPeriodo, IDPresCau, Note, leaveOfAbsenceId: leaveOfAbsenceId);
+            var c = new ForwardRicAuthByDip(Guid.NewGuid(), userInfo.IdDipWeb, DtFrom, DtTo, TimeFrom.TotalMinutesShort(), TimeTo.TotalMinutesShort(), 0, TipoPeriodo, IDPresCau, Note, leaveOfAbsenceId: leaveOfAbsenceId);
 
             // The cache is cleared only after the post returns, so a failed post leaves it in
             // place.

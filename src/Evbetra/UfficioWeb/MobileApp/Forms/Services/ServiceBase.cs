@@ -152,9 +152,7 @@ namespace Evbetra.UfficioWeb.MobileApp.Forms.Services
         {
             try
             {
-                var saveData = UserDb.Db.GetCollection<T>(key).FindAll();
-
-                return saveData;
+                return UserDb.Db.GetCollection<T>(key).FindAll();
             }
             catch(Exception exc)
             {

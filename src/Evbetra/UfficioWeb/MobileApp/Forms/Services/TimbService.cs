@@ -33,9 +33,7 @@ namespace Evbetra.UfficioWeb.MobileApp.Forms.Services
             var dbt = this.UserDb.Db.GetCollection<TimbDto>();
             // Only punches not yet confirmed by the server; pushed ones stay in the collection
             // with the flag set. Read at once, in the order they were taken (the id is random).
-            var q = dbt.Find(x => x.Pushed == false).OrderBy(x => x.DataInput).ToList();
-
-            return q;
+            return dbt.Find(x => x.Pushed == false).OrderBy(x => x.DataInput).ToList();
         }
 
         /// <summary>
@@ -50,10 +48,10 @@ namespace Evbetra.UfficioWeb.MobileApp.Forms.Services
 
             foreach (var timbDto in q)
             {
-                var x = await SendTimb(timbDto);
+                var response = await SendTimb(timbDto);
 
                 // A null response counts as a failure, like a response that reports an error.
-                if (x != null && x.Error == false)
+                if (response != null && response.Error == false)
                 {
                     timbDto.Pushed = true; //TimbDto
                     // Marking the record pushed as soon as each send succeeds means a later
@@ -63,7 +61,7 @@ namespace Evbetra.UfficioWeb.MobileApp.Forms.Services
                 }
                 else
                 {
-                    Log.Error(x?.Message ?? "Invio della timbratura non riuscito");
+                    Log.Error(response?.Message ?? "Invio della timbratura non riuscito");
                     // Stops at the first failure, so later punches wait for the next push instead
                     // of going ahead of an unsent one; the count so far is returned.
                     return counter;
