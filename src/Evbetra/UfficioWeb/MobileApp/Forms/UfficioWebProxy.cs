@@ -64,7 +64,7 @@ namespace Evbetra.UfficioWeb.MobileApp.Forms
                             .RetryAsync(1, onRetryAsync: HandleAction);
         }
 
-        private async Task HandleAction(DelegateResult<HttpResponseMessage> arg1, int arg2)
+        private async Task HandleAction(DelegateResult<HttpResponseMessage> outcome, int retryCount)
         {
             try
             {
@@ -211,7 +211,7 @@ namespace Evbetra.UfficioWeb.MobileApp.Forms
             });
         }
 
-        public async Task<TResult> GetAsync2<TResult>(string apiname, Dictionary<string, object> args)
+        public async Task<TResult> GetOrDefaultAsync<TResult>(string apiname, Dictionary<string, object> args)
         {
             string jsonResponse = string.Empty;
             var url = apiname + "?" + UrlHelpers.ToQueryString(args);
@@ -373,8 +373,8 @@ namespace Evbetra.UfficioWeb.MobileApp.Forms
         public async Task<SimpleResponseDto<TimbDto>> SendTimb(TimbDto timbDto)
         {
             string jsonResponse = string.Empty;
-            var df = new SimpleRequestDto<TimbDto>(_userInfo, timbDto);
-            var stringContent = CreateStringContent(df);
+            var request = new SimpleRequestDto<TimbDto>(_userInfo, timbDto);
+            var stringContent = CreateStringContent(request);
             var result = await _policy.ExecuteAndCaptureAsync(async () =>
             {
                 using (var client = CreateRestClient())
@@ -409,8 +409,8 @@ namespace Evbetra.UfficioWeb.MobileApp.Forms
             var result = new List<TimbDto>();
 
             string jsonResponse = string.Empty;
-            var df = new RequestDto(_userInfo.AccessToken, _userInfo.Username, _userInfo.IdDipWeb);
-            var stringContent = CreateStringContent(df);
+            var request = new RequestDto(_userInfo.AccessToken, _userInfo.Username, _userInfo.IdDipWeb);
+            var stringContent = CreateStringContent(request);
             var resultReq = await _policy.ExecuteAndCaptureAsync(async () =>
             {
                 using (var client = CreateRestClient())
@@ -448,8 +448,8 @@ namespace Evbetra.UfficioWeb.MobileApp.Forms
             var result = new List<CedoDto>();
 
             string jsonResponse = string.Empty;
-            var df = new RequestDto(_userInfo);
-            var stringContent = CreateStringContent(df);
+            var request = new RequestDto(_userInfo);
+            var stringContent = CreateStringContent(request);
             var resultReq = await _policy.ExecuteAndCaptureAsync(async () =>
             {
                 using (var client = CreateRestClient())
@@ -487,8 +487,8 @@ namespace Evbetra.UfficioWeb.MobileApp.Forms
             var result = new List<CedoDto>();
 
             string jsonResponse = string.Empty;
-            var df = new RequestDto(_userInfo);
-            var stringContent = CreateStringContent(df);
+            var request = new RequestDto(_userInfo);
+            var stringContent = CreateStringContent(request);
             var resultReq = await _policy.ExecuteAndCaptureAsync(async () =>
             {
                 using (var client = CreateRestClient())

@@ -25,7 +25,7 @@ namespace Evbetra.UfficioWeb.MobileApp.Forms.Services
                     { "idDipWeb", idDipWeb }
                 };
 
-                IEnumerable<DipServiceDto> dipserv = await UffWebProxy.GetAsync2<IEnumerable<DipServiceDto>>("GetDipServices", parameters);
+                IEnumerable<DipServiceDto> dipserv = await UffWebProxy.GetOrDefaultAsync<IEnumerable<DipServiceDto>>("GetDipServices", parameters);
                 if (dipserv != null && dipserv.Count() > 0)
                 {
                     await SaveData<DipServiceDto>(dipserv, "DipServiceDto");
