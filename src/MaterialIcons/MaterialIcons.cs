@@ -1,9 +1,8 @@
 namespace MaterialIcons
 {
     /// <summary>
-    /// Icon glyphs of the Material Icons font, read like Glyphicons.FontGlyphicons. The tree names
-    /// only MIglass (the NFC clock-in button) and gives it no value, so it holds the code point of
-    /// that font's "nfc" icon.
+    /// Icon glyphs of the Material Icons font, read like Glyphicons.FontGlyphicons. MIglass, the
+    /// NFC clock-in button, holds the code point of that font's "nfc" icon.
     /// </summary>
     public class MaterialIcons
     {

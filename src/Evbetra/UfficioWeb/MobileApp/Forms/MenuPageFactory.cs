@@ -36,8 +36,8 @@ namespace Evbetra.UfficioWeb.MobileApp.Forms
             if (menuItems == null)
             {
                 // A section whose names are an array is enabled by any one of them.
-                var timbratureURL = new[] { "VTIMB", "ITIMBAPP", "ITIMBNFC", "ITIMBOFF" };
-                var leaveOfAbsenceService = new[] { "LEAVEABS", "LEAVEABSVW" };
+                var timbratureServiceNames = new[] { "VTIMB", "ITIMBAPP", "ITIMBNFC", "ITIMBOFF" };
+                var leaveOfAbsenceServiceNames = new[] { "LEAVEABS", "LEAVEABSVW" };
 
                 this.menuItems = new List<MainMenuItem>()
             {
@@ -47,9 +47,9 @@ namespace Evbetra.UfficioWeb.MobileApp.Forms
                 new MainMenuItem("Agenda", "Visualizzazione attività settimanali",typeof(CalendarPage), Glyphicons.FontGlyphicons.GIcalendar, "MOBILECAL"),
                 new MainMenuItem("Richieste", "Richieste autorizzazione",typeof(RicAutPage), Glyphicons.FontGlyphicons.GIthumbs_up, "RAUTH"),
                 new MainMenuItem(LangRes.MedicalCertificates, LangRes.MedicalCertificates, typeof(CertificatiMalattiaListPage), Glyphicons.FontGlyphicons.GIhospital, "CERTMAL"),
-                new MainMenuItem("Pratiche","Pratiche di congedo", typeof(LeaveOfAbsenceListPage), Glyphicons.FontGlyphicons.GIarticle, leaveOfAbsenceService),
+                new MainMenuItem("Pratiche","Pratiche di congedo", typeof(LeaveOfAbsenceListPage), Glyphicons.FontGlyphicons.GIarticle, leaveOfAbsenceServiceNames),
                 new MainMenuItem("Approvazione","Approvazione richieste di autorizzazione",typeof(ApproveRicAuthPage), Glyphicons.FontGlyphicons.GIpin_flag, "RESPAPPR",true),
-                new MainMenuItem("Timbrature","Timbrature giornaliere",typeof(TimbPage), Glyphicons.FontGlyphicons.GItransfer, timbratureURL),
+                new MainMenuItem("Timbrature","Timbrature giornaliere",typeof(TimbPage), Glyphicons.FontGlyphicons.GItransfer, timbratureServiceNames),
                 new MainMenuItem("Timbrature","Timbrature giornaliere",typeof(TimbLuoghiLavPage), Glyphicons.FontGlyphicons.GItransfer, "ITIMBLUOG"),
                 new MainMenuItem("Straordinari","Straordinari",typeof(StrPage), Glyphicons.FontGlyphicons.GIhistory, "AUTSTL"),
                 new MainMenuItem("Trasferte", "Trasferte", showActLegacyPage ? typeof(ActListPage): typeof(OpenUffWebPageMenuAction), Glyphicons.FontGlyphicons.GIbriefcase,"ACT",false,"dipendente/ActGest_mobile.aspx"),
@@ -111,8 +111,7 @@ namespace Evbetra.UfficioWeb.MobileApp.Forms
         public Page CreatePage(MainMenuItem menuItem)
         {
 
-            var page = Activator.CreateInstance(menuItem.TargetType);
-            return (Page)page;
+            return (Page)Activator.CreateInstance(menuItem.TargetType);
 
         }
 
@@ -127,8 +126,7 @@ namespace Evbetra.UfficioWeb.MobileApp.Forms
 
             var menuItem = this.menuItems.FirstOrDefault(r => r.Title == menuName);
 
-            var page = Activator.CreateInstance(menuItem.TargetType);
-            return (Page)page;
+            return (Page)Activator.CreateInstance(menuItem.TargetType);
 
         }
 

@@ -28,9 +28,7 @@ namespace Evbetra.UfficioWeb.MobileApp.Forms
                 var httpBaseUrl = settingsService.GetWebApiUrl();
 
                 // A new token is requested on every open, so no earlier token is reused.
-                var tok = await proxy.GetAsync<string>("GetWebViewToken");
-
-                var accessToken = tok;
+                var accessToken = await proxy.GetAsync<string>("GetWebViewToken");
 
                 var path = await proxy.GetMobileWebViewAccessPageRelativeUrlAsync();
                 // Username and token are URL-encoded so characters such as & or + cannot split the
