@@ -39,8 +39,8 @@ namespace UfficioWebMobileApp.ClientServerShared
         {
             get
             {
-				if (TipoQta == "G") return (decimal) (G_ResiduoAP??0) + (decimal) (G_Spett??0);
-				return (decimal)(H_ResiduoAP??0) + (decimal)(H_Spett??0);
+				if (TipoQta == "G") return (G_ResiduoAP??0) + (G_Spett??0);
+				return (H_ResiduoAP??0) + (H_Spett??0);
 			}
         }
 
@@ -49,8 +49,8 @@ namespace UfficioWebMobileApp.ClientServerShared
 		{
 			get
 			{
-				if (TipoQta == "G") return (decimal)(G_Goduto??0);
-				return (decimal)(H_Goduto??0);
+				if (TipoQta == "G") return G_Goduto??0;
+				return H_Goduto??0;
 			}
 		}
 

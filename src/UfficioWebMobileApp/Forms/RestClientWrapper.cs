@@ -210,7 +210,7 @@ namespace UfficioWebMobileApp.Forms
             var c = createRestClient();
 
             UserInfo user = _sessionService.GetCurrentUserInfo();
-            LoginRequestDto loginRequestDTOUseToken = null;
+            LoginRequestDto credentialsLoginRequestDTO = null;
             // With no refresh token, this replays the stored username and password through the
             // normal login path. That path can still throw MfaRequredException.
             if (String.IsNullOrWhiteSpace(user.RefreshToken))
@@ -218,10 +218,10 @@ namespace UfficioWebMobileApp.Forms
                 Log.Verbose("Refresh by using saved credentials");
                 // Just in case refresh token method not exists or not available
                 // Perform old login method
-                loginRequestDTOUseToken
+                credentialsLoginRequestDTO
                     = new LoginRequestDto(user.Username, user.Password);
 
-                return await this.LoginAsync(loginRequestDTOUseToken);
+                return await this.LoginAsync(credentialsLoginRequestDTO);
             } else
             {
                 Log.Verbose("Refresh by using refresh token");

@@ -215,15 +215,13 @@ namespace UfficioWebMobileApp.Forms
                 if (string.IsNullOrWhiteSpace(token))
                     return null;
 
-                var loginSSOResponse = new LoginSSOResponseDto
+                return new LoginSSOResponseDto
                 {
                     AccessToken = token,
                     RefreshToken = authResult.RefreshToken,
                     Username = authResult.Properties["username"],
                     ExpiresIn = int.Parse(authResult.Properties["expires"])
                 };
-
-                return loginSSOResponse;
             }
             catch (Exception)
             {
@@ -286,8 +284,7 @@ namespace UfficioWebMobileApp.Forms
                     throw ex;
                 }
 
-                var content = await response.Content.ReadAsStringAsync().ConfigureAwait(false);
-                jsonResponse = content;
+                jsonResponse = await response.Content.ReadAsStringAsync().ConfigureAwait(false);
             }
 
             if (string.IsNullOrEmpty(jsonResponse))
@@ -321,8 +318,7 @@ namespace UfficioWebMobileApp.Forms
                     throw ex;
                 }
 
-                var content = await response.Content.ReadAsStringAsync().ConfigureAwait(false);
-                jsonResponse = content;
+                jsonResponse = await response.Content.ReadAsStringAsync().ConfigureAwait(false);
             }
 
             if (string.IsNullOrEmpty(jsonResponse))
@@ -357,8 +353,7 @@ namespace UfficioWebMobileApp.Forms
                     throw ex;
                 }
 
-                var content = await response.Content.ReadAsStringAsync().ConfigureAwait(false);
-                jsonResponse = content;
+                jsonResponse = await response.Content.ReadAsStringAsync().ConfigureAwait(false);
             }
 
             if (string.IsNullOrEmpty(jsonResponse))
@@ -436,8 +431,7 @@ namespace UfficioWebMobileApp.Forms
                     throw ex;
                 }
 
-                var content = await response.Content.ReadAsStringAsync().ConfigureAwait(false);
-                jsonResponse = content;
+                jsonResponse = await response.Content.ReadAsStringAsync().ConfigureAwait(false);
             }
 
             // An empty body gives null, not an empty list. Callers must handle both.
@@ -540,8 +534,7 @@ namespace UfficioWebMobileApp.Forms
                     throw ex;
                 }
 
-                var content = await response.Content.ReadAsStringAsync().ConfigureAwait(false);
-                jsonResponse = content;
+                jsonResponse = await response.Content.ReadAsStringAsync().ConfigureAwait(false);
             }
 
             if (string.IsNullOrEmpty(jsonResponse))

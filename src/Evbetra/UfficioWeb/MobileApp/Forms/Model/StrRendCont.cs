@@ -20,7 +20,7 @@ namespace Evbetra.UfficioWeb.MobileApp.Forms.Model
         /// </summary>
         public static StrRendCont CreateFromDto(PresGGRendTempoDto dto)
         {
-            var res = new StrRendCont
+            return new StrRendCont
             {
                 DateKey = dto.PresGGData,
                 IDDipWeb = dto.IDDipWeb,
@@ -34,7 +34,6 @@ namespace Evbetra.UfficioWeb.MobileApp.Forms.Model
                 PresCauDescriz = dto.PresCauDescriz,
                 FlagRendTipoInput = dto.FlagRendTipoInput,
             };
-            return res;
         }
 
         private byte _FlagRendTipoInput;
