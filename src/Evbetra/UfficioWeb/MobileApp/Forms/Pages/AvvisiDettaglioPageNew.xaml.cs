@@ -39,7 +39,7 @@ namespace Evbetra.UfficioWeb.MobileApp.Forms.Pages
         {
         }        
 
-        public async Task<PermissionStatus> CheckAndRequestLocationPermission()
+        public async Task<PermissionStatus> CheckAndRequestStorageWritePermission()
         {
             // Permission is requested only when it is not already granted; the final status is
             // returned either way.
@@ -57,7 +57,7 @@ namespace Evbetra.UfficioWeb.MobileApp.Forms.Pages
             try
             {
                 // Permesso di scrivere sul disco del device
-                var sw = await CheckAndRequestLocationPermission();
+                var sw = await CheckAndRequestStorageWritePermission();
                 // Without write permission the download stops silently, before the busy indicator
                 // is shown.
                 if (sw != PermissionStatus.Granted){

@@ -56,7 +56,7 @@ namespace Evbetra.UfficioWeb.MobileApp.Forms.Pages
                 {
                     return;
                 }
-                var status = await CheckAndRequestLocationPermission();
+                var status = await CheckAndRequestStorageWritePermission();
                 if (status != PermissionStatus.Granted)
                 {
                     return;
@@ -92,7 +92,7 @@ namespace Evbetra.UfficioWeb.MobileApp.Forms.Pages
                 {
                     return;
                 }
-                var status = await CheckAndRequestLocationPermission();
+                var status = await CheckAndRequestStorageWritePermission();
                 if (status != PermissionStatus.Granted)
                 {
                     return;
@@ -173,7 +173,7 @@ namespace Evbetra.UfficioWeb.MobileApp.Forms.Pages
         /// Checks write access to storage and asks for it only when it is not already granted. The
         /// caller goes on only when the result is Granted.
         /// </summary>
-        public async Task<PermissionStatus> CheckAndRequestLocationPermission()
+        public async Task<PermissionStatus> CheckAndRequestStorageWritePermission()
         {
             // Saving the downloaded PDF needs write access to storage.
             var status = await Permissions.CheckStatusAsync<Permissions.StorageWrite>();
