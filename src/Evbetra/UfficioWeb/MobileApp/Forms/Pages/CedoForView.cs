@@ -60,6 +60,6 @@ namespace Evbetra.UfficioWeb.MobileApp.Forms.Pages
         /// <summary>
         /// nameof keeps this binding path in step if Descriz is renamed.
         /// </summary>
-        public static string FIELD_NAME_Oggetto = nameof(Descriz);
+        public static string FIELD_NAME_Descriz = nameof(Descriz);
     }
 }

@@ -16,7 +16,7 @@ namespace Evbetra.UfficioWeb.MobileApp.Forms.Pages
 
             // Binds by name to CedoForView.Descriz, so the row shows the month, or the thirteenth
             // or fourteenth label, with the year.
-            LabelDescrizCedo.SetBinding(Label.TextProperty, new Binding(CedoForView.FIELD_NAME_Oggetto));
+            LabelDescrizCedo.SetBinding(Label.TextProperty, new Binding(CedoForView.FIELD_NAME_Descriz));
             LayoutContainer.MinimumHeightRequest = DeviceHelper.OnPlatform(100, 100, 130);
             LayoutContainer.Padding = DeviceHelper.OnPlatform(
                 new Thickness(15, 20, 5, 20), 

@@ -92,12 +92,12 @@ namespace Evbetra.UfficioWeb.MobileApp.Forms.Pages
             // relative order.
             cedoOnServer = cedoOnServer.OrderByDescending(c => c.Anno).ToList();
 
-            List<CuForView> CedoListView = new List<CuForView>();
+            List<CuForView> cuListView = new List<CuForView>();
             foreach (CedoDto item in cedoOnServer)
             {
-                CedoListView.Add(new CuForView(item));
+                cuListView.Add(new CuForView(item));
             }
-            CuList = new ObservableCollection<CuForView>(CedoListView);
+            CuList = new ObservableCollection<CuForView>(cuListView);
 
             return retVal;
         }
@@ -140,7 +140,7 @@ namespace Evbetra.UfficioWeb.MobileApp.Forms.Pages
         /// Binding path used by CuListCell; it must match the Descriz property name or the label
         /// stays blank.
         /// </summary>
-        public static String FIELD_NAME_Oggetto = "Descriz";
+        public static String FIELD_NAME_Descriz = "Descriz";
 
         CedoDto _item;
         public CuForView(CedoDto item)

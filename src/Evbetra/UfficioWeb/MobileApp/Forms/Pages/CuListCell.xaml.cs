@@ -12,9 +12,9 @@ namespace Evbetra.UfficioWeb.MobileApp.Forms.Pages
             InitializeComponent();
             // Binds by the path string in CuForView, so renaming Descriz needs that constant
             // changed too.
-            LabelDescrizCu.SetBinding(Label.TextProperty, CuForView.FIELD_NAME_Oggetto);
+            LabelDescrizCu.SetBinding(Label.TextProperty, CuForView.FIELD_NAME_Descriz);
             // The third platform value gets a taller minimum row, 130 against 100.
-            LayoutContainer.MinimumHeightRequest = (double)DeviceHelper.OnPlatform<int>(100, 100, 130);
+            LayoutContainer.MinimumHeightRequest = DeviceHelper.OnPlatform<int>(100, 100, 130);
             LayoutContainer.Padding = DeviceHelper.OnPlatform(
                 new Thickness(15, 20, 5, 20),
                 new Thickness(15, 20, 5, 20),
