@@ -70,7 +70,7 @@ namespace Evbetra.UfficioWeb.MobileApp.Forms.Pages
             if (Data != null && Data.Count > 0)
             {
                 //  VIENE PRESO IL PRIMO BEACON
-                SharedBeacon beaconsd = (SharedBeacon)Data.First();
+                SharedBeacon beaconsd = Data.First();
                 // Inserisce nella lable l'id del beacon pushato
                 StatusBeacon.Text = beaconsd.Id;
                 // BeaconData keeps the last beacon even when the list is later cleared, so the

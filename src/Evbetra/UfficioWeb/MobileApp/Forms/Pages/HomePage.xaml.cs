@@ -186,10 +186,8 @@ namespace Evbetra.UfficioWeb.MobileApp.Forms.Pages
                     var services = await Resolver.Resolve<DipService>().GetActiveServiceForDip(currentUserInfo.IdDipWeb);
                     if (services != null && services.Count() > 0)
                     {
-                        var currApiVersion = await Resolver.Resolve<UfficioWebProxy>().GetApiVersion();
-                        var apiVersione = currApiVersion;
-                        var actIsActive = await Resolver.Resolve<ActService>().CheckActMinimumVersionAsync(apiVersione);
-                        var IsActActive = actIsActive;
+                        var apiVersione = await Resolver.Resolve<UfficioWebProxy>().GetApiVersion();
+                        var IsActActive = await Resolver.Resolve<ActService>().CheckActMinimumVersionAsync(apiVersione);
 
                         var extLinkSrv = Resolver.Resolve<ExternalLinkService>();
                         var extLinkIsActive = await extLinkSrv.CheckExternalLinkMinimumVersionAsync(apiVersione);
@@ -282,9 +280,9 @@ namespace Evbetra.UfficioWeb.MobileApp.Forms.Pages
                     {
                         TipoQta = item.TipoQuantitaValue,
                         TipoRetDif = item.IDTipoAccumulatore,
-                        Totale = (decimal)item.LimiteHG.GetValueOrDefault(),
-                        Residuo = (decimal)item.ResiduoHG.GetValueOrDefault(),
-                        Goduto = (decimal)item.TotaleHG.GetValueOrDefault()
+                        Totale = item.LimiteHG.GetValueOrDefault(),
+                        Residuo = item.ResiduoHG.GetValueOrDefault(),
+                        Goduto = item.TotaleHG.GetValueOrDefault()
                     };
                     castretdifList.Add(castretdif);
                 }
@@ -397,8 +395,8 @@ namespace Evbetra.UfficioWeb.MobileApp.Forms.Pages
                 {
                     // DisplayAlert returns true when the first button, "No", is tapped. That
                     // clears the session; tapping "Si" opens the web portal.
-                    var _ResetPsw = await DisplayAlert("Password scaduta", "Vuoi aggiornare ora la password?", "No", "Si");
-                    if (_ResetPsw)
+                    var answeredNo = await DisplayAlert("Password scaduta", "Vuoi aggiornare ora la password?", "No", "Si");
+                    if (answeredNo)
                     {
                         _sessionService.ClearUserInfoAndCastRetDifAndNotifyUserInfoDeleted(null);
                     }

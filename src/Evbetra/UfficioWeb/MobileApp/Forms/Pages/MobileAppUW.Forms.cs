@@ -118,10 +118,10 @@ namespace Evbetra.UfficioWeb.MobileApp.Forms.Pages
             // The range 0 to 4 is cast directly to LogEventLevel, so it spans Verbose through
             // Error; Fatal (5) cannot be picked here. Invalid or empty text leaves the current
             // level unchanged.
-            if (int.TryParse(loglevel.Text, out int newlimit) && newlimit >= 0 && newlimit <= 4)
+            if (int.TryParse(loglevel.Text, out int newlevel) && newlevel >= 0 && newlevel <= 4)
             {
-                Preferences.Set("loglevelnew", newlimit);
-                App.levelSwitch.MinimumLevel = (Serilog.Events.LogEventLevel)newlimit;
+                Preferences.Set("loglevelnew", newlevel);
+                App.levelSwitch.MinimumLevel = (Serilog.Events.LogEventLevel)newlevel;
             }
         }
 
@@ -175,7 +175,7 @@ namespace Evbetra.UfficioWeb.MobileApp.Forms.Pages
 			this.OpenDatailPage(MenuPageFactory.CreateInitialPage());
 
 			// Handle the selection
-			masterPage.MenuItemSelectedEvent += async (obj) => await MenuItemSelected(obj);
+			masterPage.MenuItemSelectedEvent += async (menuItem) => await MenuItemSelected(menuItem);
 			// The menu items are reloaded each time the flyout opens or closes.
 			IsPresentedChanged+= async (sender, e) => 
 				            await ((MenuPageViewModel)masterPage.BindingContext).LoadItemsAsync();

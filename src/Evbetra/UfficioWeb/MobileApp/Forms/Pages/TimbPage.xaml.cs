@@ -96,7 +96,7 @@ namespace Evbetra.UfficioWeb.MobileApp.Forms.Pages
             ButtonNfc.Clicked += async (sender, e) =>
             {
                 var p = new NfcTimb();
-                p.TagSelected += async (s, ex) =>
+                p.TagSelected += async (s, ev) =>
                 {
                     var vm = (s as NfcTimb).model;
                     // Verso 1 means entry, any other value exit; the QR code is passed as an empty
@@ -108,8 +108,7 @@ namespace Evbetra.UfficioWeb.MobileApp.Forms.Pages
             };
             ButtonQrCode.Clicked += async (sender, e) =>
             {
-                string qr = null;
-                qr = await this.scanQrCode();
+                string qr = await this.scanQrCode();
                 if (qr != null)
                 {
                     // A new QR record starts with Verso 0, i.e. exit, until the user picks

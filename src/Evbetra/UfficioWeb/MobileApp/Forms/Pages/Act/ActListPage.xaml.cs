@@ -48,7 +48,7 @@ namespace Evbetra.UfficioWeb.MobileApp.Forms.Pages.Act
                 await Navigation.PushAsync(page);
 
             }
-            ((CollectionView)sender).SelectedItem = null;
+            collectionView.SelectedItem = null;
         }
 
         /// <summary>

@@ -218,12 +218,12 @@ namespace Evbetra.UfficioWeb.MobileApp.Forms.Pages.Calendar
                     var tasks = await _taskService.GetTaskDipByDip(User.IdDipWeb, dateFrom, dateTo);
                     // Only tasks with programmed minutes are kept.
                     TaskDipList = tasks.Where(x => x.MinProg > 0).ToList();
-                    var taskTipoAtt = await _taskService.GetTaskGGDipByDip(User.IdDipWeb, dateFrom, dateTo);
+                    var taskGGDipList = await _taskService.GetTaskGGDipByDip(User.IdDipWeb, dateFrom, dateTo);
                     // Programmed entries with nothing consumed go to the first list. Entries with
                     // consumed or Str minutes go to the second. An entry with programmed minutes,
                     // zero consumed and some Str minutes falls in both.
-                    TaskGGDipProgList = taskTipoAtt.Where(x => x.MinProg > 0 && x.MinCons == 0).ToList();
-                    TaskGGDipConsList = taskTipoAtt.Where(x => x.MinCons > 0 || x.MinStr > 0).ToList();
+                    TaskGGDipProgList = taskGGDipList.Where(x => x.MinProg > 0 && x.MinCons == 0).ToList();
+                    TaskGGDipConsList = taskGGDipList.Where(x => x.MinCons > 0 || x.MinStr > 0).ToList();
                 }
             }
             catch (Exception ex)
@@ -285,8 +285,7 @@ namespace Evbetra.UfficioWeb.MobileApp.Forms.Pages.Calendar
                 calendarDay.RendTempoStrDescription += $" , {rendTempoStr.PresCauDescriz}";
                 // Hours are appended only for a positive minute count. When the value is null, the
                 // comparison is false, so Value is never read.
-                int? minuti = rendTempoStr.Minuti == null ? null : (int?)rendTempoStr.Minuti;
-                if (minuti > 0)
+                if (rendTempoStr.Minuti > 0)
                 {
                     calendarDay.RendTempoStrDescription += $" - {Helpers.TimeHelpers.GetHourFromMinutes(rendTempoStr.Minuti.Value)} h";
                 }

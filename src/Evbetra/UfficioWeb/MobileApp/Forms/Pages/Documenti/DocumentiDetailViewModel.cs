@@ -45,8 +45,8 @@ namespace Evbetra.UfficioWeb.MobileApp.Forms.Pages.Documenti
                         {
                             // The file is requested for the signed-in employee, so the same
                             // document ID can return different content per user.
-                            var f = await _documentiService.GetFileContentByDocumentIdAsync(Documento.IDDocumento, User.IdDipWeb);
-                            return new Tuple<string, byte[]>(f.FileName, f.Content);
+                            var fileContent = await _documentiService.GetFileContentByDocumentIdAsync(Documento.IDDocumento, User.IdDipWeb);
+                            return new Tuple<string, byte[]>(fileContent.FileName, fileContent.Content);
                         });
                     }, Resources.LangRes.AnErrorHasBeenOccurred);
                 });

@@ -40,7 +40,7 @@ namespace Evbetra.UfficioWeb.MobileApp.Forms.Pages.Documenti
       if (vm.IsSearching)
       {
         // Cancel the search
-        ((DocumentiListViewModel)BindingContext).CancelSearchCmd.Execute(null);
+        vm.CancelSearchCmd.Execute(null);
       }
       else
       {

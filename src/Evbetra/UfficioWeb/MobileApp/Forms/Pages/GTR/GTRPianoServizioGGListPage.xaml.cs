@@ -30,17 +30,17 @@ namespace Evbetra.UfficioWeb.MobileApp.Forms.Pages.GTR
 
         protected void GTRPianoGGListView_ItemSelected(object sender, SelectedItemChangedEventArgs e)
         {
-            var V = ((ListView)sender).SelectedItem;
+            var selectedItem = ((ListView)sender).SelectedItem;
 
             // Clearing SelectedItem below raises this handler again with null, which must stop
             // here.
-            if (V == null)
+            if (selectedItem == null)
             {
                 return;
             }
 
             // Ricarica il Piano Servizio se è stato selezionato l'elemento di navigazione
-            if (((GTRPianoServizioGGModel)V).IsNavigationVisible)
+            if (((GTRPianoServizioGGModel)selectedItem).IsNavigationVisible)
             {
                 ((GTRPianoServizioGGListViewModel)BindingContext).LoadCmdAsync.Execute(null); ;
             }

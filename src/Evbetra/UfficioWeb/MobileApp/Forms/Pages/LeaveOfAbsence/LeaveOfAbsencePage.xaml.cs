@@ -19,9 +19,7 @@ namespace Evbetra.UfficioWeb.MobileApp.Forms.Pages.LeaveOfAbsence
 
             // The view model shares the upload control's attachment list, so files added there are
             // the ones it saves.
-            var attachmentList = ((UploadFileListViewModel)UploadFileList.BindingContext).AttachmentList;
-
-            vm.AttachmentList = attachmentList;
+            vm.AttachmentList = ((UploadFileListViewModel)UploadFileList.BindingContext).AttachmentList;
             vm.LeaveOfAbsenceTypeLoaded += OnLeaveOfAbsenceTypeLoaded;
 
             BindingContext = vm;

@@ -28,7 +28,7 @@ namespace Evbetra.UfficioWeb.MobileApp.Forms.Pages.LeaveOfAbsence
             // list shows no rows.
             LeaveOfAbsenceList = new ObservableCollection<LeaveOfAbsenceListItem>(leaveOfAbsenceList.Select(x =>
             {
-                var item = new LeaveOfAbsenceListItem
+                return new LeaveOfAbsenceListItem
                 {                   
                     Id = x.Id,
                     LeaveOfAbsenceTypeDescription= x.LeaveOfAbsenceTypeDescription,
@@ -38,8 +38,6 @@ namespace Evbetra.UfficioWeb.MobileApp.Forms.Pages.LeaveOfAbsence
                     StateDescription=x.StateDescription,
                     StateColor = _leaveOfAbsenceService.GetStateColor(x.State)
                 };
-
-                return item;
             }).ToList());            
             
         }

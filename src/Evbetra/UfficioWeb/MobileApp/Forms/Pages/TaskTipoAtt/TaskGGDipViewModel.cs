@@ -129,16 +129,14 @@ namespace Evbetra.UfficioWeb.MobileApp.Forms.Pages.TaskTipoAtt
                                 this.TipoAttList.Add(tipoAttDb);
                             }
 
-                            var minToRendCont = await GetAvailableMinToRendCont();
-                            this.SetMinCons(minToRendCont);
+                            this.SetMinCons(await GetAvailableMinToRendCont());
                         }
 
                         /* Visibilità dei controlli del Straordinario */
                         this.IsTaskStrVisible = await _taskService.GetTaskStrEnabledSetting();
                         // The overtime destination setting uses 0 for both choices allowed, 1 for
                         // forced paid and 2 for forced hour bank.
-                        var tipoDestStrSetting = await _rendTempoService.GetTipoDestStrSetting();
-                        this.TipoDestStrSetting = tipoDestStrSetting;
+                        this.TipoDestStrSetting = await _rendTempoService.GetTipoDestStrSetting();
                     }
                     catch (Exception ex)
                     {
